@@ -1,0 +1,6 @@
+// Stand-in for Unity's UnityEngine.Rendering enums.
+namespace UnityEngine.Rendering
+{
+	public enum DefaultReflectionMode { Skybox = 0, Custom = 1 }
+	public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+}

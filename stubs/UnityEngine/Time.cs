@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine.Time (engine core): one frame is 1/60 s of game time.
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		const float FrameSeconds = 1f / 60f;
+		static readonly Stopwatch s_Clock = Stopwatch.StartNew();
+		internal static double s_Time, s_Unscaled;
+		static float s_Delta = FrameSeconds, s_UnscaledDelta = FrameSeconds, s_Scale = 1f;
+		static int s_Frame;
+
+		internal static void NextFrame(int frame)
+		{
+			s_Frame = frame;
+			s_UnscaledDelta = FrameSeconds;
+			s_Delta = FrameSeconds * s_Scale;
+			s_Time += s_Delta;
+			s_Unscaled += s_UnscaledDelta;
+		}
+
+		public static float time { get { return (float)s_Time; } }
+		public static float unscaledTime { get { return (float)s_Unscaled; } }
+		public static float deltaTime { get { return s_Delta; } }
+		public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
+		public static float timeScale
+		{
+			get { return s_Scale; }
+			set
+			{
+				if (value < 0f) { Debug.LogError("Time.timeScale is out of range. The value cannot be less than 0."); return; }
+				s_Scale = value;
+			}
+		}
+		public static int frameCount { get { return s_Frame; } }
+		public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float maximumDeltaTime { get; set; } = 1f / 3f;
+	}
+}
