@@ -408,7 +408,7 @@ public class CPURoot : MonoBehaviour
 		}
 		else if ((old_cnt & 0x20) > 0 && (cnt & 0x20) <= 0)
 		{
-			mCPUTrain.BreakeRelease(t);
+			mCPUTrain.BreakeRelease(t, false);
 		}
 		if ((cnt & 0x100000) > 0)
 		{

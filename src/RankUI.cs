@@ -110,7 +110,7 @@ public class RankUI : MonoBehaviour
 					To1st(0.3f);
 				}
 				else
-				if(SingletonMonoBehaviour<cGameMgr>.Instance.mControll.mCPURoot.mTrainPos == Define.eTrainBtlPos.eTP_Top)
+				if(SingletonMonoBehaviour<cGameMgr>.Instance.mControll.mCPURoot.mTrainPos == Define.eTrainBtlPos.eTP_TOP)
 				{
 					To2nd(0.3f);
 				}
@@ -136,7 +136,7 @@ public class RankUI : MonoBehaviour
 					To2nd(0.3f);
 				}
 				else
-				if(SingletonMonoBehaviour<cGameMgr>.Instance.mControll.mCPURoot.mTrainPos == Define.eTrainBtlPos.eTP_Top)
+				if(SingletonMonoBehaviour<cGameMgr>.Instance.mControll.mCPURoot.mTrainPos == Define.eTrainBtlPos.eTP_TOP)
 				{
 					To1st(0.3f);
 				}

@@ -134,9 +134,9 @@ public class TrainUI : ClassBase {
 		UpdateBestTimeLabel(-1, -1f);
 		UpdateBestRoll(0);
 
-		roll_text = cGameMgr.Instance.SearchSysMsgString(Define.eSysMsgType.Quest,310);
-		stanp_text = cGameMgr.Instance.SearchSysMsgString(Define.eSysMsgType.Quest,311);
-		touch_text = cGameMgr.Instance.SearchSysMsgString(Define.eSysMsgType.Quest,312);
+		roll_text = cGameMgr.Instance.SearchSysMsgString((int)Define.eSysMsgType.Quest,310);
+		stanp_text = cGameMgr.Instance.SearchSysMsgString((int)Define.eSysMsgType.Quest,311);
+		touch_text = cGameMgr.Instance.SearchSysMsgString((int)Define.eSysMsgType.Quest,312);
 	}
 	
 	private void UpdateTimeLabel(){
@@ -244,7 +244,7 @@ public class TrainUI : ClassBase {
 		mRankUI.gameObject.SetActive( cGameMgr.Instance.IsBtlMode() );
 		if( cGameMgr.Instance.IsBtlMode() ){
 			mRankUI.Create();
-			mRankUI.To1st();
+			mRankUI.To1st(0f);
 		}
 
 		NotchPer.Set();
@@ -335,7 +335,7 @@ public class TrainUI : ClassBase {
 
 		KQTree.SetActive( mTrain.mBtlTrain.OrgInfo.Org == Define.eOrg.KQ2199 || mTrain.mBtlTrain.OrgInfo.Org == Define.eOrg.KQ21XX );
 		TurboLight.SetActive(false);
-		TurboLabel.text = cGameMgr.Instance.SearchSysMsgString(Define.eSysMsgType.Quest,55);
+		TurboLabel.text = cGameMgr.Instance.SearchSysMsgString((int)Define.eSysMsgType.Quest,55);
 
 		MaroonStar.gameObject.SetActive( mTrain.mBtlTrain.OrgInfo.Org == Define.eOrg.H7001 );
 		if( mTrain.mBtlTrain.OrgInfo.Org == Define.eOrg.H7001 ){

@@ -109,6 +109,14 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 		}
 		SetMgrFlg(16u, true);
 	}
+	//駅名チェックを st 番から
+	public void SetStation(int st) {
+		mComicMgr.mScriptEngine.mStationCheckerMgr.SetStation(st);
+	}
+	//st 番の駅名をすぐ出す
+	public void ShowStation(int train_index, int st) {
+		mComicMgr.mScriptEngine.mStationCheckerMgr.ShowStation(train_index, st);
+	}
 
 	public IEnumerator ChangeFadeSprite(string ab_name ,string sprite_name) {
 		yield return StartCoroutine(mFade._ChangeSprite(ab_name ,sprite_name));
@@ -470,6 +478,29 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 		// world origin; the pending reset number is then cleared.
 		mRailMgr.BlockTree.position = -mRailMgr.GetRail(ResetRailNo).transform.position;
 		ResetRailNo = -1;
+	}
+	//モードとストーリーを決め、ステージ名と曲をストーリー表から取る
+	public void SetStory(MenuModeSelect._MenuMode mode, Define.eStory story) {
+		GameMode = mode;
+		SelectStory = story;
+		StageBGMName.Clear();
+		StoryTbl tbl = SearchStoryTbl(story);
+		if (tbl != null) {
+			LoadStage_AssetName = tbl.StageDataName;
+			LoadStage_Name = "stagedata";
+			StageBGMName.AddRange(tbl.MusicList);
+		}
+	}
+	//ステージごとの状態を初期化
+	public void InitStageData() {
+		CreateStageMgr();
+		InitBtlPoint();
+		WinTrain = -1;
+		ResetRailNo = -1;
+		PlayedStageBGMNo = -1;
+		StageBGMTime = 0.0f;
+		PerTime = 0.0f;
+		TrainUpdate = true;
 	}
 	public void ToBtl() {
 		StartCoroutine(_toBtl());

@@ -922,6 +922,47 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
 		StageBGMTime = 0.0f;
 	}
 
+	//BGM破棄 (null 可)
+	public void RemoveBGM( BGM bgm )
+	{
+		if ( bgm == null )
+		{
+			return;
+		}
+		RemoveAudioClip( bgm.loop );
+		bgm.loop = null;
+	}
+
+	public void RemoveBGM( List<BGM> list )
+	{
+		if ( list == null )
+		{
+			return;
+		}
+		for ( int i = 0; i < list.Count; i++ )
+		{
+			RemoveBGM( list[i] );
+		}
+		list.Clear();
+	}
+
+	public void RemoveAudioClip( AudioClip clip )
+	{
+		if ( clip != null )
+		{
+			Destroy( clip );
+		}
+	}
+
+	//アセットバンドル解放 (flg で読み込んだアセットも)
+	public void RemoveAB( AssetBundle ab, bool flg )
+	{
+		if ( ab != null )
+		{
+			ab.Unload( flg );
+		}
+	}
+
 	public void PlayStageBGM( int bgm_no )
 	{
 		PlayedStageBGMNo = bgm_no;

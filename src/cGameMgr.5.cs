@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.Audio;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
-using Define;
+using static Define;
 
 public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
 {
@@ -1000,6 +1000,12 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
     public void FadeOut(float t)
     {
         SetFadeAlpha(1f, t);
+    }
+
+    //フェードアウト用 (1秒)
+    public void FadeOut()
+    {
+        FadeOut(1.0f);
     }
 
     void SetFadeAlpha(float alpha, float t)

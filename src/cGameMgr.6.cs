@@ -206,6 +206,12 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
 		return list;
 	}
 
+	//--自分と子孫すべて--
+	public IEnumerable<Transform> GetChild(Transform t)
+	{
+		return t.GetComponentsInChildren<Transform>(true);
+	}
+
 	
 
 

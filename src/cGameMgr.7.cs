@@ -1009,6 +1009,25 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
         t.localPosition = v;
     }
 
+    //止まっていなければ進めて true
+    public bool UpdateInter(cInter p, float t)
+    {
+        if (p.IsStop())
+        {
+            return false;
+        }
+        p.UpDate(t);
+        return true;
+    }
+
+    //選択肢を 1 つ足す (param が値)
+    public void SetSelTree(List<SelectEntity> list, int param)
+    {
+        SelectEntity e = new SelectEntity();
+        e.Param.Add(param);
+        list.Add(e);
+    }
+
     public void SetLocalPos(Transform t, Vector3 pos)
     {
         t.localPosition = pos;

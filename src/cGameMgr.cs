@@ -213,6 +213,80 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
 	public Texture BoundTex;
 	public Texture EdgeTexture;
 
+	//save / option
+	public SaveData mSaveData = new SaveData();
+	public KeyData[] mKeyData = new KeyData[2];
+	public int DataVer;
+	public bool ShowComic;
+	public int ScreenMax;
+	public int HumanCnt = 1;
+	public int SmokeIndex;
+	public int Hurigana_Lang;
+
+	//volume
+	public cInter MasterBGMVol = new cInter();
+	public cInter MasterSEVol = new cInter();
+	public cInter BGMVol = new cInter();
+	public cInter SEVol = new cInter();
+	public cInter RainVol = new cInter();
+	public cInter Humikiri_Vol = new cInter();
+	public float MasterRainVol = 1f;
+	public float MasterTalkVol = 1f;
+	public float MasterClashVol = 1f;
+	public float MasterTarbinVol = 1f;
+	public float MasterKQVol = 1f;
+	public float MasterUVVol = 1f;
+	public float sound_vol = 1f;
+	public float humikiri_vol = 1f;
+	public float BtlSEVol = 1f;
+
+	//fog
+	public bool IsFog;
+	public float FogDensity;
+	public float LongFogDensity;
+	public cInter FogInter = new cInter();
+	public cInter LongFogInter = new cInter();
+	public cInter BlindFogDensityInter = new cInter();
+	public cInter BlindFogDensityInter2P = new cInter();
+
+	//update
+	public cBit32 MgrFlg = new cBit32();
+	public float MgrUpdate;
+	public float MgrUpdate_FPS;
+	public float FramePer;
+	public float PerTime;
+	public cInter MgrUpdatePer = new cInter();
+	public cInter m_Fire_UV = new cInter();
+	public bool Option_FrameLoop = true;
+	public bool TrainUpdate;
+
+	//stage
+	public int[] BtlPoint = new int[3];
+	public int WinTrain = -1;
+	public int ResetRailNo = -1;
+	public List<TrainAura> CreatedTrainAura = new List<TrainAura>();
+	public System.Action<bool> LoadStageComp;
+	public System.Action<string, MoterSound> LoadMoterComp;
+	public System.Action<string, BGM> LoadBGMComp;
+	public List<string> StageBGMName = new List<string>();
+	public List<BGM> mStageBGM = new List<BGM>();
+	public int PlayedStageBGMNo = -1;
+
+	//disc / music
+	public int TrackInfoVer;
+	public List<CD_Track_Info> mCD_Track_InfoList = new List<CD_Track_Info>();
+	public List<DD_Data> mDD_DataList = new List<DD_Data>();
+	public List<uint> SaveMusicList = new List<uint>();
+	public List<uint> OpenCDList = new List<uint>();
+
+	//table
+	public List<TrainTbl> mTrainTbl = new List<TrainTbl>();
+	public List<StoryTbl> mStoryTbl = new List<StoryTbl>();
+	public List<SysMsgTbl> mSysMsgTbl = new List<SysMsgTbl>();
+	public List<int> mBaseLoadComic = new List<int>();
+	public List<MusicTbl> mMusicList = new List<MusicTbl>();
+	public FileTbl mDLTbl;
+
 	/// <summary>
 	/// Registers every consecutive data pack file ver101.sub, ver102.sub, ... and stops at the
 	/// first gap. DataVer ends as the number of packs found, e.g. ver101 and ver102 present gives
@@ -572,6 +646,124 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
 	public RenderTexture CreateRenderTex(int w, int h, int depth, RenderTextureFormat format)
 	{
 		return mDataMgr.CreateRenderTex(w, h, depth, format);
+	}
+
+	//テクスチャ破棄 (RenderTexture / Texture2D)
+	public void DestroyTex(Texture tex)
+	{
+		if (tex != null)
+		{
+			Destroy(tex);
+		}
+	}
+
+	public void DestroyTex(List<Texture2D> list)
+	{
+		if (list == null) { return; }
+		for (int i = 0; i < list.Count; i++)
+		{
+			DestroyTex(list[i]);
+		}
+		list.Clear();
+	}
+
+	public void DestroyTex(List<IndexTex> list)
+	{
+		if (list == null) { return; }
+		for (int i = 0; i < list.Count; i++)
+		{
+			if (list[i] != null)
+			{
+				list[i].Remove();
+			}
+		}
+		list.Clear();
+	}
+
+	//スプライト破棄
+	public void DestroySprite(Sprite sp)
+	{
+		if (sp != null)
+		{
+			Destroy(sp);
+		}
+	}
+
+	public void DestroySprite(List<Sprite> list)
+	{
+		if (list == null) { return; }
+		for (int i = 0; i < list.Count; i++)
+		{
+			DestroySprite(list[i]);
+		}
+		list.Clear();
+	}
+
+	//マテリアル破棄
+	public void RemoveMat(Material mat)
+	{
+		if (mat != null)
+		{
+			Destroy(mat);
+		}
+	}
+
+	public void RemoveMat(List<Material> list)
+	{
+		if (list == null) { return; }
+		for (int i = 0; i < list.Count; i++)
+		{
+			RemoveMat(list[i]);
+		}
+		list.Clear();
+	}
+
+	public void RemoveMat(Material[] list)
+	{
+		if (list == null) { return; }
+		for (int i = 0; i < list.Length; i++)
+		{
+			RemoveMat(list[i]);
+		}
+	}
+
+	//マテリアルを全部複製して mat_index のテクスチャを差し替える (戻り値は RemoveMat で破棄)
+	public Material[] ChangeMatTex(Renderer ren, Texture tex, int mat_index)
+	{
+		if (ren == null)
+		{
+			return null;
+		}
+		Material[] mats = ren.sharedMaterials;
+		Material[] ret = new Material[mats.Length];
+		for (int i = 0; i < mats.Length; i++)
+		{
+			ret[i] = mats[i] != null ? Instantiate(mats[i]) : null;
+		}
+		if (mat_index >= 0 && mat_index < ret.Length && ret[mat_index] != null)
+		{
+			ret[mat_index].SetTexture(Define.Shader_MainTex, tex);
+		}
+		ren.sharedMaterials = ret;
+		return ret;
+	}
+
+	//雨窓用: 直前の画面
+	public void SetLastTex(Material mat)
+	{
+		if (mat != null)
+		{
+			mat.SetTexture(Shader.PropertyToID("_LastTex"), GetBtlTex());
+		}
+	}
+
+	//雨窓用: 列車を青で描いたマスク (メインカメラの色)
+	public void SetBlueMaskTex(Material mat)
+	{
+		if (mat != null)
+		{
+			mat.SetTexture(Shader.PropertyToID("_BlueMaskTex"), m_ColorTex);
+		}
 	}
 
 	public void OpenPause()

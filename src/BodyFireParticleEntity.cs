@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Fire on a car body; it burns until stopped.
+/// </summary>
+public class BodyFireParticleEntity : MonoBehaviour
+{
+	public ParticleSystem[] mParticle = new ParticleSystem[0];
+
+	public bool IsPlay;
+
+	public void Play()
+	{
+		IsPlay = true;
+		gameObject.SetActive(true);
+		for (int i = 0; i < mParticle.Length; i++)
+		{
+			if (mParticle[i] != null)
+			{
+				mParticle[i].Play();
+			}
+		}
+	}
+
+	public void Stop()
+	{
+		IsPlay = false;
+		for (int i = 0; i < mParticle.Length; i++)
+		{
+			if (mParticle[i] != null)
+			{
+				mParticle[i].Stop();
+			}
+		}
+		gameObject.SetActive(false);
+	}
+}

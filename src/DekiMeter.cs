@@ -1,0 +1,55 @@
+using UnityEngine;
+
+//デキの針メーター
+public class DekiMeter : MonoBehaviour
+{
+	public Transform Needle;
+	public Renderer MeterMesh;
+	public float MaxAngle = 270.0f;
+	public float Speed = 8.0f;
+
+	float Target = 0.0f;
+	cInter Angle = new cInter();
+	Material Mat;
+
+	public void Init()
+	{
+		Target = 0.0f;
+		Angle.Set(0.0f);
+		UpdateNeedle();
+	}
+
+	public void SetMeter(float angle)
+	{
+		Target = Mathf.Clamp(angle, 0.0f, MaxAngle);
+	}
+
+	//針を目標へ追従させる
+	public void UpdateMeter(float t)
+	{
+		Angle.Set(Mathf.Lerp(Angle.Get(), Target, Mathf.Clamp01(Speed * t)));
+		UpdateNeedle();
+	}
+
+	public void SetMeterColor(float r, float g, float b)
+	{
+		if(MeterMesh == null) { return; }
+		if(Mat == null) { Mat = MeterMesh.material; }
+		Mat.SetColor(Define.Shader_EmissionColor, new Color(r, g, b));
+	}
+
+	public void Remove()
+	{
+		if(Mat != null) {
+			Destroy(Mat);
+			Mat = null;
+		}
+	}
+
+	void UpdateNeedle()
+	{
+		if(Needle != null) {
+			Needle.localRotation = Quaternion.Euler(0.0f, 0.0f, -Angle.Get());
+		}
+	}
+}
