@@ -28,7 +28,8 @@ public static class Runner
 			return;
 		}
 		mSetup = true;
-		string game = Path.Combine(Scene.RepoRoot(), "game");
+		// GAME_DIR: another install folder (tests run in a copy of game/)
+		string game = Environment.GetEnvironmentVariable("GAME_DIR") ?? Path.Combine(Scene.RepoRoot(), "game");
 		Directory.CreateDirectory(Path.Combine(game, "Game_Data"));
 		Application.dataPath = Path.Combine(game, "Game_Data");
 		Scene.Settings();

@@ -48,6 +48,6 @@ public static class Scene
 	public static void Build()
 	{
 		Root = new GameObject("GameMgr");
-		// TODO(lead): add cGameMgr and its managers to Root here once they compile.
+		GameScene.Build();
 	}
 }

@@ -1,12 +1,10 @@
-// Stand-in for UnityEngine.Time (engine core): one frame is 1/60 s of game time.
-using System.Diagnostics;
-
+// Stand-in for UnityEngine.Time (engine core): one frame is 1/60 s of game time; the real-time clock
+// advances 1/60 s a frame too, so piped runs are deterministic (at a terminal frames run at 60 a second).
 namespace UnityEngine
 {
 	public static class Time
 	{
 		const float FrameSeconds = 1f / 60f;
-		static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 		internal static double s_Time, s_Unscaled;
 		static float s_Delta = FrameSeconds, s_UnscaledDelta = FrameSeconds, s_Scale = 1f;
 		static int s_Frame;
@@ -34,7 +32,7 @@ namespace UnityEngine
 			}
 		}
 		public static int frameCount { get { return s_Frame; } }
-		public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
+		public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 	}
