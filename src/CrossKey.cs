@@ -51,9 +51,7 @@ public class CrossKey : MonoBehaviour
 		Y_Invert.Set(SingletonMonoBehaviour<cGameMgr>.Instance.GetAxisY(Show_Pad_Index, Axis_Index), t, is_play_se);
 		if(XD_Tree != null)
 		{
-			// This toggle is set from the Y-invert value, though OnXD saves its state through
-			// SetAxisXD.
-			XD_Tree.Set(SingletonMonoBehaviour<cGameMgr>.Instance.GetAxisY(Show_Pad_Index, Axis_Index), t, is_play_se);
+			XD_Tree.Set(SingletonMonoBehaviour<cGameMgr>.Instance.GetAxisXD(Show_Pad_Index, Axis_Index), t, is_play_se);
 		}
 		// The lock overlay covers the other toggles while the axis is switched off.
 		LockTree.SetActive(!ON_OFF.ToggleFlg);

@@ -10,6 +10,9 @@ public class HitChecker : MonoBehaviour
 	//次のチェックまでの時間
 	float mWait;
 
+	//このチェックで最初の距離か
+	bool mFirst;
+
 	//これ以上速く近づく列車はない (m/s)
 	const float MAX_SPEED = 250f;
 
@@ -32,14 +35,17 @@ public class HitChecker : MonoBehaviour
 	public bool BaseChk(float t)
 	{
 		mWait -= t;
-		return mWait <= 0f;
+		mFirst = mWait <= 0f;
+		return mFirst;
 	}
 
-	//箱までの距離、次のチェックを距離に応じて遅らせる
+	//箱までの距離、次のチェックを距離に応じて遅らせる (二本目の列車は近い方に合わせる)
 	public float GetDistance(Vector3 pos)
 	{
 		float dist = Vector3.Distance(mBox.ClosestPointOnBounds(pos), pos);
-		mWait = Mathf.Min(dist / MAX_SPEED, 1f) * 0.5f;
+		float wait = Mathf.Min(dist / MAX_SPEED, 1f) * 0.5f;
+		mWait = mFirst ? wait : Mathf.Min(mWait, wait);
+		mFirst = false;
 		return dist;
 	}
 }

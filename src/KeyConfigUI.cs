@@ -161,17 +161,17 @@ public class KeyConfigUI : UIInputTree {
         Tgl1P2P.HoverChkPressEvent = On1P2PToggle;
 
         KeyData key = SingletonMonoBehaviour<cGameMgr>.Instance.mKeyData[GetPad];
-        if (key.ClossKeyType < 0 || key.ClossKeyType >= mKeySel.ClumBtnList.Count)
-        {
-            key.ClossKeyType = 0;
-            key.UpdateClossKey();
-        }
         // The list is filled from the game manager in three calls with 64, 128 and 256;
         // mKeySel.Create must run after all of them to see the full list.
         SingletonMonoBehaviour<cGameMgr>.Instance.SetSelTree(KeyList, 64);
         SingletonMonoBehaviour<cGameMgr>.Instance.SetSelTree(KeyList, 128);
         SingletonMonoBehaviour<cGameMgr>.Instance.SetSelTree(KeyList, 256);
         mKeySel.Create(KeyList);
+        if (key.ClossKeyType < 0 || key.ClossKeyType >= mKeySel.ClumBtnList.Count)
+        {
+            key.ClossKeyType = 0;
+            key.UpdateClossKey();
+        }
         mKeySel.Init(OnChangeKey, key.ClossKeyType, key.ClossKeyType, 730, 92);
     }
 

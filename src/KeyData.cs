@@ -105,6 +105,7 @@ public class KeyData
 		DigitalY_Rev = Axis_YFlg.ChkFlg(0x01);
 		LeftY_Rev = Axis_YFlg.ChkFlg(0x02);
 		RightY_Rev = Axis_YFlg.ChkFlg(0x04);
+		DigitalXD = Axis_XDFlg.ChkFlg(0x01);
 	}
 
     public void UpdateClossKey()

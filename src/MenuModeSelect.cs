@@ -119,6 +119,23 @@ public class MenuModeSelect : UIInputTree
 		return true;
 	}
 
+	//上下も左右と同じく輪を回す
+	public override bool OnUp(int pad_index = 0)
+	{
+		if(ChildTree != null) { return ChildTree.OnUp(pad_index); }
+		if(!IsInput()) { return false; }
+		AddCur(-1);
+		return true;
+	}
+
+	public override bool OnDown(int pad_index = 0)
+	{
+		if(ChildTree != null) { return ChildTree.OnDown(pad_index); }
+		if(!IsInput()) { return false; }
+		AddCur(+1);
+		return true;
+	}
+
 	public override bool OnEnter(int pad_index = 0)
 	{
 		if(ChildTree != null) { return ChildTree.OnEnter(pad_index); }

@@ -199,12 +199,15 @@ public class OptionWnd : UIInputTree
 		this.LangLabel.text = cGameMgr.Instance.SearchSysMsgString(2, 24);
 		this.LangBtn.OnStr = cGameMgr.Instance.SearchSysMsgString(2, 26);
 		this.LangBtn.OffStr = cGameMgr.Instance.SearchSysMsgString(2, 25);
+		this.LangBtn.ChangeLanguage();
 		this.FrameRateLabel.text = cGameMgr.Instance.SearchSysMsgString(2, 70);
 		this.FrameRateBtn.OnStr = cGameMgr.Instance.SearchSysMsgString(2, 71);
 		this.FrameRateBtn.OffStr = cGameMgr.Instance.SearchSysMsgString(2, 72);
+		this.FrameRateBtn.ChangeLanguage();
 		this.HuriganaLabel.text = cGameMgr.Instance.SearchSysMsgString(2, 87);
 		this.HuriganaBtn.OnStr = cGameMgr.Instance.SearchSysMsgString(2, 26);
 		this.HuriganaBtn.OffStr = cGameMgr.Instance.SearchSysMsgString(2, 25);
+		this.HuriganaBtn.ChangeLanguage();
 		this.ResLabel.text = cGameMgr.Instance.SearchSysMsgString(2, 27);
 		this.FullScreenLabel.text = cGameMgr.Instance.SearchSysMsgString(2, 22);
 		this.FullScreenBtn.OnStr = cGameMgr.Instance.SearchSysMsgString(2, 9);
@@ -634,6 +637,7 @@ public class OptionWnd : UIInputTree
 		this.TarbinVol.value = cGameMgr.Instance.MasterTarbinVol;
 		this.KQVol.value = cGameMgr.Instance.MasterKQVol;
 		this.SetGraSelTree();
+		this.SetSoundTree();
 		// OnSysTab calls only ChangeTab(0), not KeyChangeTab, because tab 0 has no per-tab setup.
 		this.OnSysTab();
 		// Snaps the tab underline to position 0 at once, overriding the 0.3 second slide ChangeTab

@@ -16,6 +16,15 @@ public class TrainWheel : MonoBehaviour
 	// true while the rail under this axle runs against the formation's p direction
 	bool m_Rev;
 
+	void Awake()
+	{
+		// the axle's pose point (TrackEditer measures between them); unset = the axle itself
+		if (WheelPos == null)
+		{
+			WheelPos = transform;
+		}
+	}
+
 	public RailPos NowPos()
 	{
 		return m_Pos;

@@ -83,7 +83,7 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
             {
                 tt.SetRailW(2.3f);
             }
-            tt.name = tt + i.ToString();
+            tt.name = tt.name + i.ToString();
             tt.gameObject.SetActive(true);
             tt.transform.parent = t.BodyList[i / track_cnt].transform;
             t.BodyList[i / track_cnt].m_Track[i % track_cnt] = tt;

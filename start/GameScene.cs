@@ -47,6 +47,9 @@ public static partial class GameScene
 		sm.SceneCam2P = CamList(sm.gameObject, "SceneCam2P", 1);
 		sm.SceneCam2P.gameObject.SetActive(false);
 		m.mMainCamera = sm.SceneCam1P.mMainCamera;
+		sm.LightCam = sm.SceneCam1P.LightCam;
+		sm.RefLightCam = sm.SceneCam1P.RefLightCam;
+		sm.DustCam = sm.SceneCam1P.DustCam;
 
 		// UI
 		GameObject ui = Go("UI Root", root);

@@ -165,7 +165,7 @@ public static class Runner
 				Input.SetKey(Key(a[1]), false);
 				break;
 			case "axis":
-				Input.SetAxis(a[1], float.Parse(a[2], CultureInfo.InvariantCulture));
+				Input.SetAxis(string.Join(" ", a, 1, a.Length - 2), float.Parse(a[a.Length - 1], CultureInfo.InvariantCulture));
 				break;
 			case "pad":
 				Pad(a);
@@ -193,6 +193,12 @@ public static class Runner
 				break;
 			case "button":
 				Button(Find(a[1]), string.Join(" ", a, 2, a.Length - 2));
+				break;
+			case "set":
+				Inspector.Set(a[1], a[2], string.Join(" ", a, 3, a.Length - 3));
+				break;
+			case "field":
+				Out.WriteLine(a[1] + "." + a[2] + " = " + Inspector.Field(a[1], a[2]));
 				break;
 			case "screen":
 				mLastScreen = Screen();

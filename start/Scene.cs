@@ -37,7 +37,7 @@ public static class Scene
 		{
 			LayerMask.SetLayerName(8 + i, layers[i]);
 		}
-		string[] axes = { "DPad_XAxis", "DPad_YAxis", "L_XAxis", "L_YAxis", "R_XAxis", "R_YAxis", "L_R_Tri", "MouseX", "MouseY" };
+		string[] axes = { "DPad_XAxis", "DPad_YAxis", "L_XAxis", "L_YAxis", "R_XAxis", "R_YAxis", "L_R_Tri", "MouseX", "MouseY", "Mouse ScrollWheel" };
 		foreach (string a in axes)
 		{
 			Input.DefineAxis(a);

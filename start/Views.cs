@@ -11,6 +11,8 @@ public static partial class Views
 		OP();
 		Menu();
 		Trains();
+		Extra();
+		Race();
 	}
 
 	static T View<T>(string path) where T : Component

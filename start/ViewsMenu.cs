@@ -19,6 +19,7 @@ public static partial class Views
 		WireArray(m.mPlayMsg, "TextList", 6);
 		WireArray(m.mPlayMsg, "SelectTrainList", 2);
 		WireArray(m.mPlayMsg, "SelectTrainBG", 2);
+		Options(m);
 		Reg("Prefab/MenuScene", m);
 
 		foreach (int n in new int[] { 1, 2 })

@@ -9,6 +9,8 @@ public class Game
 	public string Dir;
 	public string Out = "";
 	public string Err = "";
+	// Extra environment for the start (e.g. http_proxy).
+	public System.Collections.Generic.Dictionary<string, string> Env = new System.Collections.Generic.Dictionary<string, string>();
 
 	public Game()
 	{
@@ -42,6 +44,10 @@ public class Game
 		info.RedirectStandardOutput = true;
 		info.RedirectStandardError = true;
 		info.Environment["GAME_DIR"] = Dir;
+		foreach (var e in Env)
+		{
+			info.Environment[e.Key] = e.Value;
+		}
 		using (Process p = Process.Start(info))
 		{
 			var err = p.StandardError.ReadToEndAsync();

@@ -8,6 +8,17 @@ public class UIProgressBar : UIWidgetContainer
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public float mValue = 1f;
 
+	// NGUI runs onChange once when the bar starts, so what it is bound to sees the first value.
+	protected virtual void Start()
+	{
+		if (current == null)
+		{
+			current = this;
+			EventDelegate.Execute(onChange);
+			current = null;
+		}
+	}
+
 	public float value
 	{
 		get { return mValue; }

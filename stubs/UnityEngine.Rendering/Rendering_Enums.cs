@@ -2,5 +2,5 @@
 namespace UnityEngine.Rendering
 {
 	public enum DefaultReflectionMode { Skybox = 0, Custom = 1 }
-	public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+	public enum ShadowCastingMode { On = 1 }
 }

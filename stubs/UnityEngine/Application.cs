@@ -18,7 +18,6 @@ namespace UnityEngine
 		}
 		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static void Quit() { IsQuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 	}
@@ -51,7 +50,6 @@ namespace UnityEngine
 			s_Height = height;
 			fullScreen = fullscreen;
 		}
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
 		// The display modes of the (virtual) monitor.
 		public static Resolution[] resolutions
 		{
@@ -65,7 +63,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+	public enum CursorLockMode { None = 0 }
 
 	public static class Cursor
 	{

@@ -40,16 +40,6 @@ namespace UnityEngine
 		}
 
 		public static AssetBundle LoadFromFile(string path) { return Open(path); }
-		public static AssetBundle LoadFromFile(string path, uint crc) { return Open(path); }
-		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return Open(path); }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return LoadFromFileAsync(path, 0); }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc)
-		{
-			var r = new AssetBundleCreateRequest();
-			r.m_Bundle = Open(path);
-			EngineLoop.QueueOp(r, null);
-			return r;
-		}
 
 		static AssetBundle Open(string path)
 		{
@@ -169,7 +159,6 @@ namespace UnityEngine
 
 		string FullName(Entry e) { return ("assets/" + m_Key + "/" + (e.File != null ? Path.GetFileName(e.File) : e.Name + e.Ext)).ToLowerInvariant(); }
 
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 		public Object LoadAsset(string name, Type type)
 		{
@@ -177,17 +166,8 @@ namespace UnityEngine
 			Entry e = Find(name);
 			return e == null ? null : Get(e, type);
 		}
-		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
-		public AssetBundleRequest LoadAssetAsync(string name, Type type)
-		{
-			var r = new AssetBundleRequest();
-			EngineLoop.QueueOp(r, () => { Object o = LoadAsset(name, type); r.m_All = (object)o == null ? new Object[0] : new[] { o }; });
-			return r;
-		}
 
 		public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
-		public T[] LoadAllAssets<T>() where T : Object { return Array.ConvertAll(LoadAllAssets(typeof(T)), o => (T)o); }
 		public Object[] LoadAllAssets(Type type)
 		{
 			var l = new List<Object>();
@@ -201,7 +181,6 @@ namespace UnityEngine
 			return l.ToArray();
 		}
 		public AssetBundleRequest LoadAllAssetsAsync() { return LoadAllAssetsAsync(typeof(Object)); }
-		public AssetBundleRequest LoadAllAssetsAsync<T>() { return LoadAllAssetsAsync(typeof(T)); }
 		public AssetBundleRequest LoadAllAssetsAsync(Type type)
 		{
 			var r = new AssetBundleRequest();
@@ -215,7 +194,6 @@ namespace UnityEngine
 			foreach (Entry e in m_Entries) l.Add(FullName(e));
 			return l.ToArray();
 		}
-		public bool Contains(string name) { return Find(name) != null; }
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{
@@ -230,11 +208,6 @@ namespace UnityEngine
 			}
 			s_Loaded.Remove(m_Path);
 			m_Destroyed = true;
-		}
-
-		public static void UnloadAllAssetBundles(bool unloadAllObjects)
-		{
-			foreach (AssetBundle ab in new List<AssetBundle>(s_Loaded.Values)) ab.Unload(unloadAllObjects);
 		}
 	}
 }

@@ -12,14 +12,10 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine
 {
-	public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
-
 	public sealed class AudioClip : Object
 	{
 		int m_Samples;
-		int m_Channels = 1;
 		int m_Frequency = 44100;
-		float[] m_Data;
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
@@ -27,60 +23,23 @@ namespace UnityEngine
 			AudioClip c = new AudioClip();
 			c.name = name;
 			c.m_Samples = lengthSamples;
-			c.m_Channels = channels;
 			c.m_Frequency = frequency;
 			return c;
 		}
 
 		public float length { get { return (float)m_Samples / m_Frequency; } }
-		public int samples { get { return m_Samples; } }
-		public int channels { get { return m_Channels; } }
-		public int frequency { get { return m_Frequency; } }
-		public AudioDataLoadState loadState { get { return AudioDataLoadState.Loaded; } }
-		public bool LoadAudioData() { return true; }
-		public bool UnloadAudioData() { return true; }
-
-		public bool GetData(float[] data, int offsetSamples)
-		{
-			for (int i = 0; i < data.Length; i++)
-			{
-				int k = offsetSamples * m_Channels + i;
-				data[i] = m_Data != null && k < m_Data.Length ? m_Data[k] : 0f;
-			}
-			return true;
-		}
-		public bool SetData(float[] data, int offsetSamples)
-		{
-			if (m_Data == null) m_Data = new float[m_Samples * m_Channels];
-			for (int i = 0; i < data.Length && offsetSamples * m_Channels + i < m_Data.Length; i++) m_Data[offsetSamples * m_Channels + i] = data[i];
-			return true;
-		}
 	}
 
 	public sealed class AudioListener : Behaviour
 	{
 		static float s_Volume = 1f;
-		static bool s_Pause;
-		static double s_PausedTotal, s_PauseAt;
 
 		public static float volume { get { return s_Volume; } set { s_Volume = Mathf.Clamp01(value); } }
-		public static bool pause
-		{
-			get { return s_Pause; }
-			set
-			{
-				if (value == s_Pause) return;
-				s_Pause = value;
-				if (value) s_PauseAt = Time.s_Unscaled;
-				else s_PausedTotal += Time.s_Unscaled - s_PauseAt;
-			}
-		}
 
-		// the audio clock: unscaled game time, held while the listener is paused
+		// the audio clock: unscaled game time
 		internal static double Clock(bool ignorePause)
 		{
-			if (ignorePause) return Time.s_Unscaled;
-			return (s_Pause ? s_PauseAt : Time.s_Unscaled) - s_PausedTotal;
+			return Time.s_Unscaled;
 		}
 	}
 
@@ -107,33 +66,10 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float spatialBlend { get; set; }
-		public int priority { get; set; } = 128;
-		public float panStereo { get; set; }
 		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
-		public float dopplerLevel { get; set; } = 1f;
 		public bool ignoreListenerPause { get; set; }
-		public bool ignoreListenerVolume { get; set; }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public float pitch
-		{
-			get { return m_Pitch; }
-			set
-			{
-				// keep the current positions when the speed changes
-				float p = Math.Max(0f, value);
-				double now = Now;
-				if (m_Playing) m_Main.start = Rebase(m_Main.start, now, p);
-				for (int i = 0; i < m_Shots.Count; i++) { Voice v = m_Shots[i]; v.start = Rebase(v.start, now, p); m_Shots[i] = v; }
-				m_Pitch = p;
-			}
-		}
-
-		double Rebase(double start, double now, float newPitch)
-		{
-			double pos = (now - start) * m_Pitch;
-			return newPitch > 0f ? now - pos / newPitch : now;
-		}
 
 		double Now { get { return m_Paused ? m_PauseClock : AudioListener.Clock(ignoreListenerPause); } }
 
@@ -186,14 +122,8 @@ namespace UnityEngine
 				else m_StartPos = value;
 			}
 		}
-		public int timeSamples
-		{
-			get { return clip != null ? (int)(time * clip.frequency) : 0; }
-			set { if (clip != null) time = (float)value / clip.frequency; }
-		}
 
 		public void Play() { PlayDelayed(0f); }
-		public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
 		public void PlayDelayed(float delay)
 		{
 			Refresh();

@@ -22,24 +22,6 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_WaitUntil = -1f;
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + waitTime;
-				bool wait = Time.realtimeSinceStartup < m_WaitUntil;
-				if (!wait) m_WaitUntil = -1f;
-				return wait;
-			}
-		}
-		public override void Reset() { m_WaitUntil = -1f; }
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
@@ -69,13 +51,7 @@ namespace UnityEngine
 
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : m_Progress; } }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public event Action<AsyncOperation> completed
-		{
-			add { if (m_Done) value(this); else m_Completed += value; }
-			remove { m_Completed -= value; }
-		}
 
 		internal void Complete()
 		{
@@ -96,13 +72,6 @@ namespace UnityEngine
 	public class AssetBundleRequest : AsyncOperation
 	{
 		internal Object[] m_All = new Object[0];
-		public Object asset { get { if (!m_Done) Complete(); return m_All.Length > 0 ? m_All[0] : null; } }
 		public Object[] allAssets { get { if (!m_Done) Complete(); return m_All; } }
-	}
-
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		internal AssetBundle m_Bundle;
-		public AssetBundle assetBundle { get { if (!m_Done) Complete(); return m_Bundle; } }
 	}
 }

@@ -429,7 +429,15 @@ namespace UnityEngine
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		public static Vector3 mousePosition { get { return s_Mouse; } }
-		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
+		// the wheel is the host's "Mouse ScrollWheel" axis when the project defines it
+		public static Vector2 mouseScrollDelta
+		{
+			get
+			{
+				float v;
+				return new Vector2(0, s_Axes.TryGetValue("Mouse ScrollWheel", out v) || s_PendingAxes.TryGetValue("Mouse ScrollWheel", out v) ? v : 0);
+			}
+		}
 		public static bool GetMouseButton(int button) { return button >= 0 && button <= 6 && GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return button >= 0 && button <= 6 && GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return button >= 0 && button <= 6 && GetKeyUp(KeyCode.Mouse0 + button); }

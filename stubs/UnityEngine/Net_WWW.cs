@@ -68,7 +68,6 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !m_Done; } }
 		public string error { get { if (!m_Done) return null; lock (m_Lock) return m_Error; } }
 		public byte[] bytes { get { if (!m_Done) return new byte[0]; lock (m_Lock) return m_Bytes; } }
-		public int bytesDownloaded { get { return (int)Interlocked.Read(ref m_Read); } }
 		public string text
 		{
 			get

@@ -9,8 +9,7 @@ namespace UnityEngine
 	[Flags]
 	public enum HideFlags
 	{
-		None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-		DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
+		None = 0
 	}
 
 	public class Object
@@ -41,28 +40,10 @@ namespace UnityEngine
 			return ReferenceEquals(x, y);
 		}
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
-		public static implicit operator bool(Object exists) { return Alive(exists); }
 
 		// ---- creation ----
 		public static Object Instantiate(Object original) { return Clone(original, null, false, false, default(Vector3), default(Quaternion)); }
-		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, true, false, default(Vector3), default(Quaternion)); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return instantiateInWorldSpace ? CloneWorld(original, parent) : Clone(original, parent, true, false, default(Vector3), default(Quaternion));
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
-
-		static Object CloneWorld(Object original, Transform parent)
-		{
-			Transform src = SourceGO(original).transform;
-			return Clone(original, parent, true, true, src.position, src.rotation);
-		}
 
 		static GameObject SourceGO(Object original)
 		{
@@ -161,13 +142,6 @@ namespace UnityEngine
 			foreach (Object o in EngineLoop.FindAll(type, false)) return o;
 			return null;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(EngineLoop.FindAll(type, false)).ToArray(); }
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			var l = new List<T>();
-			foreach (Object o in EngineLoop.FindAll(typeof(T), false)) l.Add((T)o);
-			return l.ToArray();
-		}
 	}
 }

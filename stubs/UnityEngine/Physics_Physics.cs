@@ -6,24 +6,19 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1 }
 
 	public struct RaycastHit
 	{
-		internal Collider m_Collider;
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
-		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 	}
 
 	public class Collision
 	{
 		internal Collider m_Collider;
-		public Collider collider { get { return m_Collider; } }
 		public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 	}
 
 	public class Collider : Component
@@ -65,17 +60,6 @@ namespace UnityEngine
 
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 
-		public Vector3 ClosestPoint(Vector3 position)
-		{
-			Vector3 c;
-			Vector3[] a;
-			float[] h;
-			GetBox(out c, out a, out h);
-			Vector3 r = c, d = position - c;
-			for (int i = 0; i < 3; i++) r += a[i] * Mathf.Clamp(Vector3.Dot(d, a[i]), -h[i], h[i]);
-			return r;
-		}
-
 		// a ray that starts inside the box does not hit it, as in Unity
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
@@ -102,7 +86,6 @@ namespace UnityEngine
 			}
 			if (face < 0 || tEnter > tExit || tEnter < 0f || tEnter > maxDistance) return false;
 			float tmin = tEnter;
-			hitInfo.m_Collider = this;
 			hitInfo.distance = tmin;
 			hitInfo.point = ray.origin + d * tmin;
 			hitInfo.normal = a[face] * sign;
@@ -137,33 +120,10 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public bool isTrigger { get; set; }
-		public Vector2 offset { get; set; }
-		internal virtual Vector2 Size { get { return Vector2.zero; } }
-
-		public Bounds bounds
-		{
-			get
-			{
-				Matrix4x4 m = transform.localToWorldMatrix;
-				Vector2 h = Size * 0.5f;
-				Bounds b = new Bounds(m.MultiplyPoint3x4(offset), Vector3.zero);
-				for (int i = 0; i < 4; i++) b.Encapsulate(m.MultiplyPoint3x4(new Vector3(offset.x + ((i & 1) != 0 ? h.x : -h.x), offset.y + ((i & 2) != 0 ? h.y : -h.y), 0f)));
-				return b;
-			}
-		}
-		public bool OverlapPoint(Vector2 point)
-		{
-			Vector3 p = transform.InverseTransformPoint(point);
-			Vector2 h = Size * 0.5f;
-			return Math.Abs(p.x - offset.x) <= h.x && Math.Abs(p.y - offset.y) <= h.y;
-		}
 	}
 
 	public sealed class BoxCollider2D : Collider2D
 	{
-		public Vector2 size { get; set; } = Vector2.one;
-		internal override Vector2 Size { get { return size; } }
 	}
 
 	public static class Physics
@@ -190,11 +150,6 @@ namespace UnityEngine
 			}
 			return l.ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return RaycastAll(ray, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return RaycastAll(new Ray(origin, direction), maxDistance, layerMask, QueryTriggerInteraction.UseGlobal); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) { return RaycastAll(new Ray(origin, direction), maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
 
 		// the nearest hit
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
@@ -208,26 +163,11 @@ namespace UnityEngine
 			}
 			return any;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray, out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit h; return Raycast(ray, out h, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Ray ray, float maxDistance) { RaycastHit h; return Raycast(ray, out h, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
 		{
 			return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask, QueryTriggerInteraction.UseGlobal);
 		}
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { RaycastHit h; return Linecast(start, end, out h, layerMask); }
-		public static bool Linecast(Vector3 start, Vector3 end) { RaycastHit h; return Linecast(start, end, out h, DefaultRaycastLayers); }
 
 		// ---- contacts (EngineLoop.PhysicsStep, every frame before Update) ----
 		struct Pair : IEquatable<Pair>

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3, RandomColor = 4 }
-	public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
+	public enum ParticleSystemGradientMode { Color = 0 }
+	public enum ParticleSystemCurveMode { Constant = 0, TwoConstants = 3 }
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
 	public sealed class ParticleSystem : Component
@@ -19,9 +19,6 @@ namespace UnityEngine
 			public Color colorMax;
 
 			public MinMaxGradient(Color color) { mode = ParticleSystemGradientMode.Color; colorMin = color; colorMax = color; }
-			public MinMaxGradient(Color min, Color max) { mode = ParticleSystemGradientMode.TwoColors; colorMin = min; colorMax = max; }
-			public Color color { get { return colorMax; } set { colorMin = value; colorMax = value; } }
-			public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
 		}
 
 		[Serializable]
@@ -32,8 +29,6 @@ namespace UnityEngine
 			public float constantMax;
 
 			public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = constant; constantMax = constant; }
-			public MinMaxCurve(float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
-			public float constant { get { return constantMax; } set { constantMin = value; constantMax = value; } }
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
 			internal float Mean { get { return mode == ParticleSystemCurveMode.TwoConstants ? (constantMin + constantMax) * 0.5f : constantMax; } }
 		}
@@ -42,14 +37,6 @@ namespace UnityEngine
 		{
 			internal ParticleSystem m_PS;
 			public MinMaxGradient startColor { get { return m_PS.m_StartColor; } set { m_PS.m_StartColor = value; } }
-			public MinMaxCurve startLifetime { get { return m_PS.m_StartLifetime; } set { m_PS.m_StartLifetime = value; } }
-			public MinMaxCurve startSpeed { get { return m_PS.m_StartSpeed; } set { m_PS.m_StartSpeed = value; } }
-			public MinMaxCurve startSize { get { return m_PS.m_StartSize; } set { m_PS.m_StartSize = value; } }
-			public float duration { get { return m_PS.m_Duration; } set { m_PS.m_Duration = value; } }
-			public bool loop { get { return m_PS.m_Loop; } set { m_PS.m_Loop = value; } }
-			public bool playOnAwake { get { return m_PS.m_PlayOnAwake; } set { m_PS.m_PlayOnAwake = value; } }
-			public float simulationSpeed { get { return m_PS.m_SimSpeed; } set { m_PS.m_SimSpeed = value; } }
-			public int maxParticles { get { return m_PS.m_MaxParticles; } set { m_PS.m_MaxParticles = value; } }
 		}
 
 		public struct EmissionModule
@@ -63,8 +50,6 @@ namespace UnityEngine
 
 		MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
 		MinMaxCurve m_StartLifetime = new MinMaxCurve(5f);
-		MinMaxCurve m_StartSpeed = new MinMaxCurve(5f);
-		MinMaxCurve m_StartSize = new MinMaxCurve(1f);
 		float m_Duration = 5f;
 		bool m_Loop = true;
 		bool m_PlayOnAwake = true;
@@ -146,7 +131,6 @@ namespace UnityEngine
 			if (withChildren) foreach (ParticleSystem c in Children()) c.Play(false);
 		}
 		public void Stop() { Stop(true, ParticleSystemStopBehavior.StopEmitting); }
-		public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
 		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
 		{
 			Tick();
@@ -154,13 +138,6 @@ namespace UnityEngine
 			m_State = State.Stopped;
 			if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) m_Bursts.Clear();
 			if (withChildren) foreach (ParticleSystem c in Children()) c.Stop(false, stopBehavior);
-		}
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren)
-		{
-			Tick();
-			if (m_State == State.Playing) m_State = State.Paused;
-			if (withChildren) foreach (ParticleSystem c in Children()) c.Pause(false);
 		}
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren)
@@ -170,11 +147,6 @@ namespace UnityEngine
 			m_EmitFrom = Math.Max(m_EmitFrom, m_Clock);
 			if (withChildren) foreach (ParticleSystem c in Children()) c.Clear(false);
 		}
-		public void Emit(int count)
-		{
-			Tick();
-			m_Bursts.Add(new Vector2(m_Clock, count));
-		}
 
 		IEnumerable<ParticleSystem> Children()
 		{
@@ -182,10 +154,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { Tick(); return m_State == State.Playing && (m_Loop || m_Clock - m_Start < m_Duration || particleCount > 0); } }
-		public bool isPaused { get { Tick(); return m_State == State.Paused; } }
-		public bool isEmitting { get { Tick(); return m_State == State.Playing && m_EmissionOn && (m_Loop || m_Clock - m_Start < m_Duration); } }
-		public bool isStopped { get { Tick(); return !isPlaying && !isPaused && particleCount == 0; } }
-		public float time { get { Tick(); return m_State == State.Untouched ? 0f : m_Loop ? (m_Clock - m_Start) % m_Duration : Math.Min(m_Clock - m_Start, m_Duration); } }
 
 		public int particleCount
 		{

@@ -6,8 +6,7 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum FogMode { ExponentialSquared = 3 }
 
 	public static class RenderSettings
 	{
@@ -15,12 +14,10 @@ namespace UnityEngine
 		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
 		public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static float fogDensity { get; set; } = 0.01f;
-		public static float fogStartDistance { get; set; }
 		public static float fogEndDistance { get; set; } = 300f;
 		public static Color ambientLight { get; set; } = new Color(0.212f, 0.227f, 0.259f, 1f);
 		public static float ambientIntensity { get; set; } = 1f;
 		public static Material skybox { get; set; }
-		public static Light sun { get; set; }
 		public static Cubemap customReflection { get; set; }
 		public static DefaultReflectionMode defaultReflectionMode { get; set; } = DefaultReflectionMode.Skybox;
 		public static int defaultReflectionResolution { get; set; } = 128;
@@ -48,7 +45,6 @@ namespace UnityEngine
 	public static class Graphics
 	{
 		public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
-		public static void SetRenderTarget(RenderBuffer colorBuffer, RenderBuffer depthBuffer) { RenderTexture.active = colorBuffer.m_Texture; }
 
 		// a shader pass cannot run here: the source pixels are copied as they are
 		public static void Blit(Texture source, RenderTexture dest) { Blit(source, dest, (Material)null, -1); }
@@ -59,11 +55,7 @@ namespace UnityEngine
 			RenderTexture.active = dest;
 			if (source != null && dest != null) Texture.Copy(source, dest);
 		}
-		public static void Blit(Texture source, Material mat) { Blit(source, (RenderTexture)null, mat, -1); }
 
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera) { }
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex) { }
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties) { }
 	}
 
@@ -72,31 +64,12 @@ namespace UnityEngine
 		public static Color color { get; set; } = Color.white;
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 
 	// sorting layers: "Default" is id 0; the project's other layers get ids in the order they are first named
 	public struct SortingLayer
 	{
 		static readonly List<string> s_Names = new List<string> { "Default" };
-
-		int m_Id;
-		public int id { get { return m_Id; } }
-		public string name { get { return IDToName(m_Id); } }
-		public int value { get { return GetLayerValueFromID(m_Id); } }
-
-		public static SortingLayer[] layers
-		{
-			get
-			{
-				SortingLayer[] l = new SortingLayer[s_Names.Count];
-				for (int i = 0; i < l.Length; i++) l[i].m_Id = i;
-				return l;
-			}
-		}
 
 		public static int NameToID(string name)
 		{
@@ -105,20 +78,10 @@ namespace UnityEngine
 			if (i < 0) { s_Names.Add(name); i = s_Names.Count - 1; }
 			return i;
 		}
-		public static string IDToName(int id) { return id >= 0 && id < s_Names.Count ? s_Names[id] : "<unknown layer>"; }
-		public static int GetLayerValueFromID(int id) { return id; }
-		public static int GetLayerValueFromName(string name) { return NameToID(name); }
 	}
 
 	public sealed class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
-		public float planeDistance { get; set; } = 100f;
 		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
-		public bool overrideSorting { get; set; }
-		public float scaleFactor { get; set; } = 1f;
 	}
 }

@@ -6,10 +6,10 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGB2101010 = 8, DefaultHDR = 9, ARGBFloat = 11, RGFloat = 12, RGHalf = 13, RFloat = 14, RHalf = 15, R8 = 16 }
+	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+	public enum FilterMode { Point = 0, Bilinear = 1 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
 
 	public class Texture : Object
 	{
@@ -22,8 +22,6 @@ namespace UnityEngine
 		public virtual int height { get { return m_Height; } set { m_Height = value; m_Pixels = null; } }
 		public TextureWrapMode wrapMode { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
 
 		internal bool HasPixels { get { return m_Pixels != null; } }
 
@@ -81,60 +79,8 @@ namespace UnityEngine
 			mipmapCount = 1;
 			m_Fill = new Color32(255, 255, 255, 255);
 		}
-		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) { }
 
-		int Wrap(int v, int size)
-		{
-			if (size <= 0) return 0;
-			if (wrapMode == TextureWrapMode.Repeat) { v %= size; return v < 0 ? v + size : v; }
-			return Mathf.Clamp(v, 0, size - 1);
-		}
-
-		public Color GetPixel(int x, int y) { return Pixel(Wrap(x, m_Width), Wrap(y, m_Height)); }
-		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)Math.Floor(u * m_Width), (int)Math.Floor(v * m_Height)); }
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
-			Pixels[y * m_Width + x] = color;
-		}
-		public Color[] GetPixels()
-		{
-			Color[] r = new Color[m_Width * m_Height];
-			for (int y = 0; y < m_Height; y++) for (int x = 0; x < m_Width; x++) r[y * m_Width + x] = Pixel(x, y);
-			return r;
-		}
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] r = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = Pixel(x + i, y + j);
-			return r;
-		}
-		public Color32[] GetPixels32() { return (Color32[])Pixels.Clone(); }
-		public void SetPixels(Color[] colors)
-		{
-			Color32[] p = Pixels;
-			for (int i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i];
-		}
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-		}
-		public void SetPixels32(Color32[] colors)
-		{
-			Color32[] p = Pixels;
-			Array.Copy(colors, p, Math.Min(colors.Length, p.Length));
-		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-		public bool Resize(int width, int height)
-		{
-			m_Width = width;
-			m_Height = height;
-			m_Pixels = null;
-			return true;
-		}
 
 		// reads from the active RenderTexture (the screen, which shows nothing, when none is active)
 		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
@@ -287,15 +233,11 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		static RenderTexture s_Active;
-		bool m_Created;
 
 		public static RenderTexture active { get { return s_Active; } set { s_Active = value; } }
 
 		public RenderTextureFormat format { get; set; }
 		public int depth { get; set; }
-		public int antiAliasing { get; set; } = 1;
-		public bool useMipMap { get; set; }
-		public bool autoGenerateMips { get; set; } = true;
 
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
@@ -310,26 +252,7 @@ namespace UnityEngine
 		public RenderBuffer colorBuffer { get { RenderBuffer b; b.m_Texture = this; b.m_Depth = false; return b; } }
 		public RenderBuffer depthBuffer { get { RenderBuffer b; b.m_Texture = this; b.m_Depth = true; return b; } }
 
-		public bool Create() { m_Created = true; return true; }
-		public void Release() { m_Created = false; m_Pixels = null; m_Fill = new Color32(0, 0, 0, 0); }
-		public bool IsCreated() { return m_Created; }
-		public void DiscardContents() { }
-
-		public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
-		{
-			RenderTexture rt = new RenderTexture(width, height, depthBuffer, format);
-			rt.name = "TempBuffer";
-			rt.Create();
-			return rt;
-		}
-		public static void ReleaseTemporary(RenderTexture temp)
-		{
-			if (temp == null) return;
-			temp.Release();
-			if (s_Active == temp) s_Active = null;
-		}
+		public bool Create() { return true; }
 	}
 
 	public class Cubemap : Texture
@@ -344,14 +267,10 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SpriteMeshType { FullRect = 0, Tight = 1 }
-
 	public class Sprite : Object
 	{
 		Texture2D m_Texture;
 		Rect m_Rect;
-		Vector2 m_Pivot;
-		float m_PixelsPerUnit;
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
@@ -359,26 +278,10 @@ namespace UnityEngine
 			Sprite s = new Sprite();
 			s.m_Texture = texture;
 			s.m_Rect = rect;
-			s.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-			s.m_PixelsPerUnit = pixelsPerUnit;
 			return s;
 		}
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) { return Create(texture, rect, pivot, pixelsPerUnit); }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit); }
 
 		public Texture2D texture { get { return m_Texture; } }
 		public Rect rect { get { return m_Rect; } }
-		public Rect textureRect { get { return m_Rect; } }
-		public Vector2 pivot { get { return m_Pivot; } }
-		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-		public Bounds bounds
-		{
-			get
-			{
-				Vector2 size = m_Rect.size / m_PixelsPerUnit;
-				Vector2 c = (m_Rect.size * 0.5f - m_Pivot) / m_PixelsPerUnit;
-				return new Bounds(new Vector3(c.x, c.y, 0f), new Vector3(size.x, size.y, 0f));
-			}
-		}
 	}
 }

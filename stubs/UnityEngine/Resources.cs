@@ -60,7 +60,6 @@ namespace UnityEngine
 		}
 
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			var r = new ResourceRequest();
@@ -74,8 +73,5 @@ namespace UnityEngine
 			EngineLoop.QueueOp(op, null);
 			return op;
 		}
-
-		// Nothing to free: the stand-in's assets are plain objects that reload as they are.
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 }

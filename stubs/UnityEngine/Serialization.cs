@@ -92,6 +92,9 @@ namespace UnityEngine
 				return true;
 			}
 			Array a = v as Array;
+			// Unity serializes no array or List of a plain (non-[Serializable]) class: the copy keeps its own.
+			Type et = a != null ? t.GetElementType() : IsList(t) ? t.GetGenericArguments()[0] : null;
+			if (et != null && et.IsClass && et != typeof(string) && !typeof(Object).IsAssignableFrom(et) && !IsUserSerializable(et)) return false;
 			if (a != null)
 			{
 				if (a.Rank != 1) { r = a.Clone(); return true; }

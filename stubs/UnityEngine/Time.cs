@@ -19,7 +19,6 @@ namespace UnityEngine
 		}
 
 		public static float time { get { return (float)s_Time; } }
-		public static float unscaledTime { get { return (float)s_Unscaled; } }
 		public static float deltaTime { get { return s_Delta; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
 		public static float timeScale
