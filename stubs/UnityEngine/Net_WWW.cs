@@ -1,4 +1,5 @@
 // Stand-in for Unity's WWW: a real HTTP GET (System.Net.Http, which honours the http_proxy variable).
+// The first look at isDone waits for the answer, so a run sees it on the same frame every time.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -18,13 +19,14 @@ namespace UnityEngine
 		string m_Error;
 		byte[] m_Bytes = new byte[0];
 		long m_Read, m_Length = -1;
+		readonly Task m_Task;
 
 		public string url { get; private set; }
 
 		public WWW(string url)
 		{
 			this.url = url;
-			Task.Run(() => Get());
+			m_Task = Task.Run(() => Get());
 		}
 
 		async Task Get()
@@ -64,8 +66,8 @@ namespace UnityEngine
 			m_Done = true;
 		}
 
-		public bool isDone { get { return m_Done; } }
-		public override bool keepWaiting { get { return !m_Done; } }
+		public bool isDone { get { if (!m_Done) m_Task.Wait(TimeSpan.FromSeconds(30)); return m_Done; } }
+		public override bool keepWaiting { get { return !isDone; } }
 		public string error { get { if (!m_Done) return null; lock (m_Lock) return m_Error; } }
 		public byte[] bytes { get { if (!m_Done) return new byte[0]; lock (m_Lock) return m_Bytes; } }
 		public string text
