@@ -7,7 +7,6 @@ using System.Collections.Generic;
 public class Amb : MonoBehaviour
 {
 	public int BlockNo;
-	public amb_list Data;
 	public List<GameObject> MdlList = new List<GameObject>();
 	public FlashObject[] mFlashObject;
 	public ParticleSystem[] ParticleList;
@@ -18,7 +17,6 @@ public class Amb : MonoBehaviour
 	/// </summary>
 	public void Create(amb_list d, MdlMgr mdl, int block)
 	{
-		Data = d;
 		BlockNo = block;
 		for (int i = 0; i < d.datalist.Count; i++)
 		{

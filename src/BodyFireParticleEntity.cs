@@ -7,11 +7,8 @@ public class BodyFireParticleEntity : MonoBehaviour
 {
 	public ParticleSystem[] mParticle = new ParticleSystem[0];
 
-	public bool IsPlay;
-
 	public void Play()
 	{
-		IsPlay = true;
 		gameObject.SetActive(true);
 		for (int i = 0; i < mParticle.Length; i++)
 		{
@@ -24,7 +21,6 @@ public class BodyFireParticleEntity : MonoBehaviour
 
 	public void Stop()
 	{
-		IsPlay = false;
 		for (int i = 0; i < mParticle.Length; i++)
 		{
 			if (mParticle[i] != null)

@@ -37,8 +37,10 @@ public class BookIcon : MonoBehaviour
 	void SetTex(int mesh_index, int no, List<IndexTex> tex_list)
 	{
 		if(mesh_index >= BookMesh.Length) { return; }
-		for(int i = 0; i < tex_list.Count; i++) {
-			if(tex_list[i].index == no) {
+		for(int i = 0; i < tex_list.Count; i++)
+		{
+			if(tex_list[i].index == no)
+			{
 				BookMesh[mesh_index].material.SetTexture(Define.Shader_MainTex, tex_list[i].tex);
 				return;
 			}
@@ -49,7 +51,8 @@ public class BookIcon : MonoBehaviour
 	public void Init(Define.eStory story)
 	{
 		StoryIndex = story;
-		if(LockTree != null) {
+		if(LockTree != null)
+		{
 			LockTree.SetActive(!SingletonMonoBehaviour<cGameMgr>.Instance.mSaveData.IsOpenStory(story));
 		}
 		HideNow();
@@ -59,7 +62,8 @@ public class BookIcon : MonoBehaviour
 	{
 		IsHide = false;
 		gameObject.SetActive(true);
-		if(LockTree != null) {
+		if(LockTree != null)
+		{
 			LockTree.SetActive(!SingletonMonoBehaviour<cGameMgr>.Instance.mSaveData.IsOpenStory(StoryIndex));
 		}
 		Scale.Set(cInter.eInter.eSub, 0.0f, 1.0f, 0.3f);

@@ -280,7 +280,7 @@ public class BtlTrain
 
 	void ChangeCPURoot(int rail)
 	{
-		Controll con = cGameMgr.Instance.mControll;
+		Controll con = SingletonMonoBehaviour<cGameMgr>.Instance.mControll;
 		if (con != null && con.mCPURoot != null && con.mCPURoot.mCPUTrain != null && con.mCPURoot.mCPUTrain.mBtlTrain == this)
 		{
 			con.mCPURoot.ChangeCPUMode(rail);

@@ -23,7 +23,8 @@ public class BunnerMgr : MonoBehaviour
 	public void BunnerUpdate(float t)
 	{
 		if(BunnerList.Count <= 1) { return; }
-		if(!Alpha.IsStop()) {
+		if(!Alpha.IsStop())
+		{
 			Alpha.UpDate(t);
 			BunnerList[Cur].alpha = Alpha.Get();
 		}
@@ -37,14 +38,16 @@ public class BunnerMgr : MonoBehaviour
 
 	public void ChangeLanguage()
 	{
-		if(BunnerLabel != null) {
+		if(BunnerLabel != null)
+		{
 			BunnerLabel.text = SingletonMonoBehaviour<cGameMgr>.Instance.SearchSysMsgString(2, 110 + Cur);
 		}
 	}
 
 	void ShowCur()
 	{
-		for(int i = 0; i < BunnerList.Count; i++) {
+		for(int i = 0; i < BunnerList.Count; i++)
+		{
 			BunnerList[i].gameObject.SetActive(i == Cur);
 		}
 		if(Cur < BunnerList.Count) { BunnerList[Cur].alpha = Alpha.Get(); }

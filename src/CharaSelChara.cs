@@ -54,10 +54,12 @@ public class CharaSelChara : MonoBehaviour
 		if(main != null) { Main.MakePixelPerfect(); }
 		Name.sprite2D = name;
 		if(name != null) { Name.MakePixelPerfect(); }
-		for(int i = 0; i < SubList.Count; i++) {
+		for(int i = 0; i < SubList.Count; i++)
+		{
 			bool use = i < sub.Length && sub[i] != null;
 			SubList[i].gameObject.SetActive(use);
-			if(use) {
+			if(use)
+			{
 				SubList[i].sprite2D = sub[i];
 				SubList[i].MakePixelPerfect();
 			}

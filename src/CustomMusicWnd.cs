@@ -10,7 +10,6 @@ public class CustomMusicWnd : UIInputTree
 	public UI_OverBtn RowPrefab;
 	public UIGrid Grid;
 
-	MenuSceneMgr mMenuSceneMgr;
 	Action CloseCB;
 	Define.eStory ShowStory = Define.eStory.eStoryMax;
 	//行とSaveMusicListの位置
@@ -20,7 +19,6 @@ public class CustomMusicWnd : UIInputTree
 
 	public void Create(MenuSceneMgr mgr)
 	{
-		mMenuSceneMgr = mgr;
 		CloseBtn.HoverChkPressEvent = OnClose;
 		RowPrefab.gameObject.SetActive(false);
 		gameObject.SetActive(false);
@@ -57,7 +55,8 @@ public class CustomMusicWnd : UIInputTree
 
 	void ClearRow()
 	{
-		for(int i = 0; i < RowList.Count; i++) {
+		for(int i = 0; i < RowList.Count; i++)
+		{
 			if(RowList[i] != null) { DestroyImmediate(RowList[i].gameObject); }
 		}
 		RowList.Clear();
@@ -70,9 +69,11 @@ public class CustomMusicWnd : UIInputTree
 		ClearRow();
 		List<MusicTbl> list = SingletonMonoBehaviour<cGameMgr>.Instance.mMusicList;
 		int slot = 0;
-		for(int i = 0; i < list.Count; i++) {
+		for(int i = 0; i < list.Count; i++)
+		{
 			if(list[i].Story == Define.eStory.eStoryMax) { continue; }
-			if(ShowStory == Define.eStory.eStoryMax || list[i].Story == ShowStory) {
+			if(ShowStory == Define.eStory.eStoryMax || list[i].Story == ShowStory)
+			{
 				UI_OverBtn row = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<UI_OverBtn>(RowPrefab);
 				SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(Grid.transform, row.transform);
 				row.gameObject.SetActive(true);
@@ -91,7 +92,8 @@ public class CustomMusicWnd : UIInputTree
 	void UpdateRow()
 	{
 		List<uint> save = SingletonMonoBehaviour<cGameMgr>.Instance.SaveMusicList;
-		for(int i = 0; i < RowList.Count; i++) {
+		for(int i = 0; i < RowList.Count; i++)
+		{
 			uint no = (RowSlot[i] < save.Count) ? save[RowSlot[i]] : 10000;
 			string sel = (no == 10000) ? SingletonMonoBehaviour<cGameMgr>.Instance.SearchSysMsgString(2, 101)
 				: SingletonMonoBehaviour<cGameMgr>.Instance.SearchSysMsgString(2, 102) + no.ToString();
@@ -105,8 +107,10 @@ public class CustomMusicWnd : UIInputTree
 		List<uint> ret = new List<uint>();
 		ret.Add(10000);
 		List<MusicTbl> list = SingletonMonoBehaviour<cGameMgr>.Instance.mMusicList;
-		for(int i = 0; i < list.Count; i++) {
-			if(list[i].MusicType == Define.MusicType.AudioCD && !ret.Contains((uint)list[i].TrackNo)) {
+		for(int i = 0; i < list.Count; i++)
+		{
+			if(list[i].MusicType == Define.MusicType.AudioCD && !ret.Contains((uint)list[i].TrackNo))
+			{
 				ret.Add((uint)list[i].TrackNo);
 			}
 		}
@@ -128,7 +132,8 @@ public class CustomMusicWnd : UIInputTree
 	void OnClose()
 	{
 		if(!IsActiveMode()) { return; }
-		if(!SingletonMonoBehaviour<cGameMgr>.Instance.SaveMusic()) {
+		if(!SingletonMonoBehaviour<cGameMgr>.Instance.SaveMusic())
+		{
 			SingletonMonoBehaviour<cGameMgr>.Instance.SetMsg(Define.eSysMsgType.MenuMsg, 202);
 		}
 		SingletonMonoBehaviour<cGameMgr>.Instance.PlayUIClose();

@@ -8,26 +8,24 @@ public class DekiMeter : MonoBehaviour
 	public float MaxAngle = 270.0f;
 	public float Speed = 8.0f;
 
-	float Target = 0.0f;
 	cInter Angle = new cInter();
 	Material Mat;
 
 	public void Init()
 	{
-		Target = 0.0f;
 		Angle.Set(0.0f);
 		UpdateNeedle();
 	}
 
 	public void SetMeter(float angle)
 	{
-		Target = Mathf.Clamp(angle, 0.0f, MaxAngle);
+		Angle.ChangeEnd(cInter.eInter.eSub, Mathf.Clamp(angle, 0.0f, MaxAngle), 1.0f / Speed);
 	}
 
 	//針を目標へ追従させる
 	public void UpdateMeter(float t)
 	{
-		Angle.Set(Mathf.Lerp(Angle.Get(), Target, Mathf.Clamp01(Speed * t)));
+		Angle.UpDate(t);
 		UpdateNeedle();
 	}
 
@@ -40,7 +38,8 @@ public class DekiMeter : MonoBehaviour
 
 	public void Remove()
 	{
-		if(Mat != null) {
+		if(Mat != null)
+		{
 			Destroy(Mat);
 			Mat = null;
 		}
@@ -48,7 +47,8 @@ public class DekiMeter : MonoBehaviour
 
 	void UpdateNeedle()
 	{
-		if(Needle != null) {
+		if(Needle != null)
+		{
 			Needle.localRotation = Quaternion.Euler(0.0f, 0.0f, -Angle.Get());
 		}
 	}

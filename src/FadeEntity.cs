@@ -51,11 +51,13 @@ public class FadeEntity : MonoBehaviour
 
 	public void FadeUpdate(float t)
 	{
-		if(!FadeAlpha.IsStop()) {
+		if(!FadeAlpha.IsStop())
+		{
 			FadeAlpha.UpDate(t);
 			UpdateFadeAlpha();
 		}
-		if(LoadingTree.activeSelf && LoadingRot != null) {
+		if(LoadingTree.activeSelf && LoadingRot != null)
+		{
 			LoadingRot.Rotate(0.0f, 0.0f, -LoadingRotSpeed * t);
 		}
 	}

@@ -65,7 +65,8 @@ public class GN_UI : MonoBehaviour
 		Bar.fillAmount = GuagePer;
 		if(!Flash.IsStop()) { Flash.UpDate(t); }
 		if(Light != null) { Light.alpha = IsActive ? Flash.Get() : 0.0f; }
-		if(SetupTree.activeSelf && !IsActive) {
+		if(SetupTree.activeSelf && !IsActive)
+		{
 			SingletonMonoBehaviour<cGameMgr>.Instance.SetScale(SetupTree.transform, Flash);
 		}
 	}

@@ -48,7 +48,8 @@ public class IconRot : MonoBehaviour
 
 	bool IsSel()
 	{
-		for(int i = 0; i < SelFlg.Length; i++) {
+		for(int i = 0; i < SelFlg.Length; i++)
+		{
 			if(SelFlg[i]) { return true; }
 		}
 		return false;
@@ -90,14 +91,18 @@ public class IconRot : MonoBehaviour
 	void Update()
 	{
 		float t = SingletonMonoBehaviour<cGameMgr>.Instance.MgrUpdate;
-		if(!Scale.IsStop()) {
+		if(!Scale.IsStop())
+		{
 			Scale.UpDate(t);
 			SingletonMonoBehaviour<cGameMgr>.Instance.SetScale(ScaleTree, Scale);
 			if(IsHide && Scale.IsStop()) { gameObject.SetActive(false); }
 		}
-		if(IsSel()) {
+		if(IsSel())
+		{
 			RotY.Set(RotY.Get() + RotSpeed * t);
-		} else if(!RotY.IsStop()) {
+		}
+		else if(!RotY.IsStop())
+		{
 			RotY.UpDate(t);
 		}
 		SingletonMonoBehaviour<cGameMgr>.Instance.SetLocalRotY(RotTree, RotY.Get() % 360.0f);

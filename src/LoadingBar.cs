@@ -50,11 +50,13 @@ public class LoadingBar : MonoBehaviour
 
 	void Update()
 	{
-		if(!Per.IsStop()) {
+		if(!Per.IsStop())
+		{
 			Per.UpDate(Time.unscaledDeltaTime);
 			Bar.fillAmount = Per.Get();
 		}
-		if(!SubPer.IsStop()) {
+		if(!SubPer.IsStop())
+		{
 			SubPer.UpDate(Time.unscaledDeltaTime);
 			SubBar.fillAmount = SubPer.Get();
 		}

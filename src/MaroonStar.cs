@@ -15,7 +15,8 @@ public class MaroonStar : MonoBehaviour
 	{
 		MaroonLv = 0;
 		Scale.Set(1.0f);
-		for(int i = 0; i < StarList.Count; i++) {
+		for(int i = 0; i < StarList.Count; i++)
+		{
 			StarList[i].gameObject.SetActive(false);
 		}
 	}
@@ -25,7 +26,8 @@ public class MaroonStar : MonoBehaviour
 		if(MaroonLv >= MaroonMax) { return; }
 		MaroonLv++;
 		int index = MaroonLv - 1;
-		if(index < StarList.Count) {
+		if(index < StarList.Count)
+		{
 			StarList[index].gameObject.SetActive(true);
 			Scale.Set(cInter.eInter.eSub, 2.0f, 1.0f, 0.3f);
 		}

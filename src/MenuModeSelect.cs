@@ -39,11 +39,13 @@ public class MenuModeSelect : UIInputTree
 		DeActiveMode();
 		angle = 360.0f / (int)_MenuMode.eMax;
 		float tm = Time.realtimeSinceStartup;
-		for(int i = 0; i < ModeIconList.Count; i++) {
+		for(int i = 0; i < ModeIconList.Count; i++)
+		{
 			SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(Rot.transform, ModeIconList[i]);
 			ModeIconList[i].localRotation = Quaternion.Euler(0.0f, angle * i, 0.0f);
 			ModeIconList[i].localPosition = ModeIconList[i].localRotation * new Vector3(0.0f, 0.0f, -Radius);
-			if(Time.realtimeSinceStartup - tm >= 0.016f) {
+			if(Time.realtimeSinceStartup - tm >= 0.016f)
+			{
 				yield return null;
 				tm = Time.realtimeSinceStartup;
 			}
@@ -178,7 +180,8 @@ public class MenuModeSelect : UIInputTree
 
 	void Update()
 	{
-		if(!ModeRotY.IsStop()) {
+		if(!ModeRotY.IsStop())
+		{
 			ModeRotY.UpDate(SingletonMonoBehaviour<cGameMgr>.Instance.MgrUpdate);
 			UpdateRot();
 		}

@@ -6,13 +6,11 @@ using UnityEngine;
 /// </summary>
 public class MoterSound
 {
-	public string AssetName;
 	public AudioClip[] moter_clip = new AudioClip[0];
 	public float[][] moter_tbl = new float[0][];
 
 	public void Release()
 	{
-		AssetName = null;
 		moter_clip = new AudioClip[0];
 		moter_tbl = new float[0][];
 	}

@@ -50,7 +50,8 @@ public class MsgWnd : MonoBehaviour
 
 	void UpdateOver()
 	{
-		if(mOver != null) {
+		if(mOver != null)
+		{
 			mOver.gameObject.SetActive(ShowFlg && IsMenu);
 		}
 	}

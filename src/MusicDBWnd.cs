@@ -7,11 +7,9 @@ public class MusicDBWnd : MonoBehaviour
 	public UILabel TitleLabel;
 	public UILabel InfoLabel;
 
-	MenuSceneMgr mMenuSceneMgr;
-
 	public void Create(MenuSceneMgr mgr)
 	{
-		mMenuSceneMgr = mgr;
+		ChangeLanguage();
 	}
 
 	public void ChangeLanguage()
@@ -19,7 +17,8 @@ public class MusicDBWnd : MonoBehaviour
 		TitleLabel.text = SingletonMonoBehaviour<cGameMgr>.Instance.SearchSysMsgString(2, 107);
 		string str = "";
 		List<MusicTbl> list = SingletonMonoBehaviour<cGameMgr>.Instance.mMusicList;
-		for(int i = 0; i < list.Count; i++) {
+		for(int i = 0; i < list.Count; i++)
+		{
 			str += list[i].Title;
 			if(!string.IsNullOrEmpty(list[i].Album)) { str += " / " + list[i].Album; }
 			str += "\n";

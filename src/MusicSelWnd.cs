@@ -10,21 +10,44 @@ public class MusicSelWnd : MonoBehaviour
 	[Serializable]
 	public class FileCheker
 	{
-		//調べるフォルダ(選ばれていなければ調べない)
+		//調べるフォルダ(選ばれていなければ読めるディスクドライブ)
 		public string GameFolder = "";
 
 		public bool OpenGameFolder()
 		{
-			if(string.IsNullOrEmpty(GameFolder) || !Directory.Exists(GameFolder)) {
+			List<string> dirs = new List<string>();
+			if(!string.IsNullOrEmpty(GameFolder))
+			{
+				dirs.Add(GameFolder);
+			}
+			else
+			{
+				DriveInfo[] drives = DriveInfo.GetDrives();
+				for(int i = 0; i < drives.Length; i++)
+				{
+					if(drives[i].DriveType == DriveType.CDRom && drives[i].IsReady)
+					{
+						dirs.Add(drives[i].RootDirectory.FullName);
+					}
+				}
+			}
+			dirs.RemoveAll(d => !Directory.Exists(d));
+			if(dirs.Count == 0)
+			{
 				return false;
 			}
 			cGameMgr mgr = SingletonMonoBehaviour<cGameMgr>.Instance;
-			string[] files = Directory.GetFiles(GameFolder, "*", SearchOption.AllDirectories);
-			for(int i = 0; i < files.Length; i++) {
-				mgr.SearchDDData(new FileInfo(files[i]));
+			for(int d = 0; d < dirs.Count; d++)
+			{
+				string[] files = Directory.GetFiles(dirs[d], "*", SearchOption.AllDirectories);
+				for(int i = 0; i < files.Length; i++)
+				{
+					mgr.SearchDDData(new FileInfo(files[i]));
+				}
 			}
 			//揃ったデータの車両を使用可能に
-			for(int type = mgr.ChkDDData(); type >= 0; type = mgr.ChkDDData()) {
+			for(int type = mgr.ChkDDData(); type >= 0; type = mgr.ChkDDData())
+			{
 				mgr.mSaveData.UseTrain((Define.eOrg)type);
 			}
 			mgr.Save();
@@ -54,7 +77,8 @@ public class MusicSelWnd : MonoBehaviour
 		RowPrefab.gameObject.SetActive(false);
 
 		List<MusicTbl> list = SingletonMonoBehaviour<cGameMgr>.Instance.mMusicList;
-		for(int i = 0; i < list.Count; i++) {
+		for(int i = 0; i < list.Count; i++)
+		{
 			if(!IsUse(list[i])) { continue; }
 			UI_OverBtn row = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<UI_OverBtn>(RowPrefab);
 			SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(Grid.transform, row.transform);
@@ -88,9 +112,11 @@ public class MusicSelWnd : MonoBehaviour
 	//曲ファイルの有無を表示し直す
 	public void UpdateMusicInfo()
 	{
-		for(int i = 0; i < RowList.Count; i++) {
+		for(int i = 0; i < RowList.Count; i++)
+		{
 			string str = RowMusic[i].Title;
-			if(!IsFile(RowMusic[i])) {
+			if(!IsFile(RowMusic[i]))
+			{
 				str += " " + SingletonMonoBehaviour<cGameMgr>.Instance.SearchSysMsgString(2, 104);
 			}
 			RowList[i].BtnLabel.text = str;
@@ -99,7 +125,8 @@ public class MusicSelWnd : MonoBehaviour
 
 	void OnRow(MusicTbl tbl)
 	{
-		if(IsFile(tbl)) {
+		if(IsFile(tbl))
+		{
 			SingletonMonoBehaviour<cGameMgr>.Instance.PlayUIBeep();
 			return;
 		}
@@ -109,7 +136,8 @@ public class MusicSelWnd : MonoBehaviour
 
 	public void Remove()
 	{
-		for(int i = 0; i < RowList.Count; i++) {
+		for(int i = 0; i < RowList.Count; i++)
+		{
 			if(RowList[i] != null) { DestroyImmediate(RowList[i].gameObject); }
 		}
 		RowList.Clear();

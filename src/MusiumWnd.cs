@@ -58,7 +58,8 @@ public class MusiumWnd : MonoBehaviour
 	{
 		tarbine_start = true;
 		float t = TarbineTime;
-		if(TarbineStartSE != null) {
+		if(TarbineStartSE != null)
+		{
 			SingletonMonoBehaviour<cGameMgr>.Instance.PlaySysSE(TarbineStartSE);
 			t = Mathf.Max(t, TarbineStartSE.length);
 		}

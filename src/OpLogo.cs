@@ -14,7 +14,8 @@ public class OpLogo : MonoBehaviour
 		gameObject.SetActive(true);
 		Alpha.Set(cInter.eInter.eFlat, 0.0f, 1.0f, FadeTime);
 		Logo.alpha = Alpha.Get();
-		while(!Alpha.IsStop()) {
+		while(!Alpha.IsStop())
+		{
 			yield return null;
 		}
 	}

@@ -72,7 +72,8 @@ public class Opening : MonoBehaviour
 		PressKeyLabel.text = SingletonMonoBehaviour<cGameMgr>.Instance.SearchSysMsgString(2, 96);
 		TitleTree.SetActive(true);
 		mOPFade.NormFadeOut(1.0f);
-		if(SingletonMonoBehaviour<cGameMgr>.Instance.SoundMgr.TitleCallVo != null) {
+		if(SingletonMonoBehaviour<cGameMgr>.Instance.SoundMgr.TitleCallVo != null)
+		{
 			SingletonMonoBehaviour<cGameMgr>.Instance.PlaySysSE(SingletonMonoBehaviour<cGameMgr>.Instance.SoundMgr.TitleCallVo);
 		}
 		IsTitle = true;
@@ -96,9 +97,12 @@ public class Opening : MonoBehaviour
 		OldKey = key;
 		if(!down) { return; }
 
-		if(IsCaution) {
+		if(IsCaution)
+		{
 			mCaution.OnSkip();
-		} else if(IsTitle && !SingletonMonoBehaviour<cGameMgr>.Instance.WaitOP) {
+		}
+		else if(IsTitle && !SingletonMonoBehaviour<cGameMgr>.Instance.WaitOP)
+		{
 			IsTitle = false;
 			SingletonMonoBehaviour<cGameMgr>.Instance.PlayEnterSE();
 			SingletonMonoBehaviour<cGameMgr>.Instance.toMenu();

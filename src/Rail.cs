@@ -14,7 +14,6 @@ public class Rail : MonoBehaviour
 	public Vector3 JointDir;
 	public FlashObject[] mFlashObject;
 	public List<RailLine> LineList = new List<RailLine>();
-	public float RailLength;
 	public rail_list Data;
 	public Transform EndPos;
 	/// <summary>

@@ -11,7 +11,6 @@ public class RailBlockMgr
 	{
 		public int block;
 		public int dir;
-		public int rail;
 		public int back;
 		public int front;
 	}
@@ -87,7 +86,6 @@ public class RailBlockMgr
 		}
 		bt.block = block;
 		bt.dir = dir;
-		bt.rail = rail;
 		bt.back = back;
 		bt.front = front;
 		Apply();

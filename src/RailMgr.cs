@@ -131,7 +131,6 @@ public class RailMgr : MonoBehaviour
 			rail.LineList.Add(line);
 			p += q * Vector3.forward * seg;
 		}
-		rail.RailLength = len;
 		rail.JointDir = new Vector3(shape.pitch, shape.yaw, 0.0f);
 		rail.EndPos = new GameObject("End").transform;
 		rail.EndPos.SetParent(obj.transform, false);

@@ -59,19 +59,6 @@ public class RailPos
 		p = src.p;
 	}
 
-	public bool IsNull()
-	{
-		return r == null;
-	}
-
-	/// <summary>
-	/// The point offset further along the track (negative: back); r is null off the end.
-	/// </summary>
-	public RailPos GetRailPos(float offset)
-	{
-		return new RailPos(r, p + offset);
-	}
-
 	public Vector3 GetPos()
 	{
 		return r.GetPos(p);

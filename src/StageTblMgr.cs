@@ -33,7 +33,6 @@ public class StageTblMgr : MonoBehaviour
 	public List<mdl_list> MdlList = new List<mdl_list>();
 	public List<mdl_shape> MdlShapeList = new List<mdl_shape>();
 	public List<rail_list> RailList = new List<rail_list>();
-	public List<rail_pri_list> RailPriList = new List<rail_pri_list>();
 	public List<amb_list> AmbList = new List<amb_list>();
 	public List<TexInfoData> TexInfoList = new List<TexInfoData>();
 
@@ -85,9 +84,6 @@ public class StageTblMgr : MonoBehaviour
 					break;
 				case "RAIL":
 					RailList.Add(ReadRail(c));
-					break;
-				case "PRI":
-					RailPriList.Add(new rail_pri_list { rail_index = I(c[1]), pri_rail_index = I(c[2]) });
 					break;
 				case "AMB":
 					AmbList.Add(new amb_list { rail_no = I(c[1]), length = F(c[2]) });
@@ -164,7 +160,6 @@ public class StageTblMgr : MonoBehaviour
 		MdlList.Clear();
 		MdlShapeList.Clear();
 		RailList.Clear();
-		RailPriList.Clear();
 		AmbList.Clear();
 		TexInfoList.Clear();
 	}

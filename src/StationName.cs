@@ -47,13 +47,15 @@ public class StationName : MonoBehaviour
 	void Update()
 	{
 		float t = SingletonMonoBehaviour<cGameMgr>.Instance.MgrUpdate;
-		if(!PosX.IsStop()) {
+		if(!PosX.IsStop())
+		{
 			PosX.UpDate(t);
 			UpdatePos();
 			if(PosX.IsStop() && PosX.Get() < 0.0f) { ImageTree.gameObject.SetActive(false); }
 			return;
 		}
-		if(Wait > 0.0f) {
+		if(Wait > 0.0f)
+		{
 			Wait -= t;
 			if(Wait <= 0.0f) { PosX.Set(cInter.eInter.eAdd, -SlideX, 0.3f); }
 		}

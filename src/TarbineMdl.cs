@@ -11,14 +11,12 @@ public class TarbineMdl : MonoBehaviour
 
 	cInter m_RotSpeed = new cInter();
 	float m_Angle;
-	int m_ScreenNo;
 
 	/// <summary>
 	/// Ready for screen_no (0 = 1P, 1 = 2P), stopped and hidden until TarbineStart.
 	/// </summary>
 	public void Create(int screen_no)
 	{
-		m_ScreenNo = screen_no;
 		m_RotSpeed.Set(0f);
 		m_Angle = 0f;
 		int layer = LayerMask.NameToLayer("EffectCam");
@@ -52,11 +50,6 @@ public class TarbineMdl : MonoBehaviour
 				Rotor[i].localRotation = Quaternion.Euler(0f, 0f, m_Angle);
 			}
 		}
-	}
-
-	public float GetRotSpeed()
-	{
-		return m_RotSpeed.Get();
 	}
 
 	public void Hide()

@@ -30,14 +30,16 @@ public class TimeRanking : MonoBehaviour
 
 	public void Show()
 	{
-		for(int i = 0; i < RowList.Count; i++) {
+		for(int i = 0; i < RowList.Count; i++)
+		{
 			DestroyImmediate(RowList[i].gameObject);
 		}
 		RowList.Clear();
 
 		List<RecData> list = ReadRecord();
 		list.Sort((a, b) => (a.min * 60.0f + a.sec).CompareTo(b.min * 60.0f + b.sec));
-		for(int i = 0; i < list.Count && i < ShowMax; i++) {
+		for(int i = 0; i < list.Count && i < ShowMax; i++)
+		{
 			RecordEntity row = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<RecordEntity>(RowPrefab);
 			SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(RowTree, row.transform);
 			row.Create(mMenuSceneMgr);
@@ -53,9 +55,11 @@ public class TimeRanking : MonoBehaviour
 		string dir = SingletonMonoBehaviour<cGameMgr>.Instance.GetAppPath() + "/Record/";
 		if(!Directory.Exists(dir)) { return ret; }
 		string[] files = Directory.GetFiles(dir, "*.rec", SearchOption.TopDirectoryOnly);
-		for(int i = 0; i < files.Length; i++) {
+		for(int i = 0; i < files.Length; i++)
+		{
 			RecData d = new RecData();
-			if(!SingletonMonoBehaviour<cGameMgr>.Instance.LoadRecord(files[i], ref d.ver, ref d.min, ref d.sec, ref d.org)) {
+			if(!SingletonMonoBehaviour<cGameMgr>.Instance.LoadRecord(files[i], ref d.ver, ref d.min, ref d.sec, ref d.org))
+			{
 				continue;
 			}
 			//stageN_日時.rec の日時

@@ -34,10 +34,10 @@ public class TrackBom : MonoBehaviour
 		}
 		if (bom == null)
 		{
-			bom = cGameMgr.Instance.MgrInstantiate<TrackBom>(this);
+			bom = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<TrackBom>(this);
 			m_List.Add(bom);
 		}
-		cGameMgr.Instance.InitTransform(track, bom.transform);
+		SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(track, bom.transform);
 		bom.gameObject.SetActive(true);
 		for (int i = 0; i < bom.mParticle.Length; i++)
 		{

@@ -26,11 +26,6 @@ public class TrainAura : MonoBehaviour
 		Apply();
 	}
 
-	public float GetAlpha()
-	{
-		return m_Alpha.Get();
-	}
-
 	void Update()
 	{
 		if (m_Alpha.IsStop())

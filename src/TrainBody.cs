@@ -65,7 +65,6 @@ public class TrainBody : MonoBehaviour
 		public bool IsMove;
 		public RailPos To = new RailPos();
 		public bool IsRev;
-		public int Dir;
 		public cInter Per = new cInter();
 		public float JumpH;
 		public bool IsJump;
@@ -113,7 +112,6 @@ public class TrainBody : MonoBehaviour
 	public TrainOrgInfo mOrgInfo;
 	public int m_OrgNo;
 	public bool NoBody;
-	public TrainBody PrevBody;
 
 	public float SaveSpeed;
 	public float m_Add;
@@ -161,7 +159,6 @@ public class TrainBody : MonoBehaviour
 	float m_OneWheelTime;
 	cInter m_OneWheelAngle = new cInter();
 	cInter m_LiftBank = new cInter();
-	int m_OneTrackDir;
 	cInter m_Katarin = new cInter();
 
 	float m_OldYaw;
@@ -186,7 +183,6 @@ public class TrainBody : MonoBehaviour
 		mParentOrg = org;
 		mOrgInfo = org.mBtlTrain.OrgInfo;
 		m_OrgNo = no;
-		PrevBody = prev;
 		m_Dir = org.Dir >= 0 ? 1 : -1;
 		int track_cnt = mOrgInfo != null && mOrgInfo.pNotch_Info != null ? mOrgInfo.pNotch_Info.TrackCnt : 2;
 		if (track_cnt < 1)
@@ -883,7 +879,7 @@ public class TrainBody : MonoBehaviour
 		Vector3 up = up0;
 		float fly = m_FlyH * Mathf.Sin(m_FlyPer.Get() * Mathf.PI * 0.5f);
 		Quaternion rot = Quaternion.LookRotation(fw, up);
-		float roll = m_HurikoAngle.Get() + m_WheelBank.Get() + m_FlyPer.Get() * 60f * Mathf.Sign(m_OutPer == 0f ? 1f : m_OutPer);
+		float roll = m_HurikoAngle.Get() + m_WheelBank.Get() + m_Katarin.Get() + m_FlyPer.Get() * 60f * Mathf.Sign(m_OutPer == 0f ? 1f : m_OutPer);
 		rot = rot * Quaternion.Euler(0f, 0f, -roll);
 		Vector3 ft_local = Vector3.Scale(FT.localPosition, transform.localScale);
 		transform.position = c0 - rot * ft_local + up * (m_UpDown.Get() + fly);
@@ -968,7 +964,7 @@ public class TrainBody : MonoBehaviour
 	bool ChkSideRail(int track, int lr)
 	{
 		TrainTrack tr = pTrack(track);
-		if (tr == null || tr.FrontWheel.NowPos().r == null || cGameMgr.Instance.mRailMgr == null)
+		if (tr == null || tr.FrontWheel.NowPos().r == null || SingletonMonoBehaviour<cGameMgr>.Instance.mRailMgr == null)
 		{
 			return false;
 		}
@@ -993,7 +989,7 @@ public class TrainBody : MonoBehaviour
 		Rail own = wheel.NowRail.Parent;
 		RailPos ret = null;
 		float best = max_dist;
-		List<Rail> rails = cGameMgr.Instance.mRailMgr.RailList;
+		List<Rail> rails = SingletonMonoBehaviour<cGameMgr>.Instance.mRailMgr.RailList;
 		for (int i = 0; i < rails.Count; i++)
 		{
 			if (rails[i] == null || rails[i] == own)
@@ -1038,7 +1034,6 @@ public class TrainBody : MonoBehaviour
 		m.To.Copy(ToDriftRailLine);
 		// 向きの逆な線路ならpの進みも逆
 		m.IsRev = Vector3.Dot(ToDriftRailLine.GetDir(), tr.FrontWheel.GetDir()) < 0f;
-		m.Dir = dir;
 		m.IsJump = is_jump;
 		m.JumpH = jump_h;
 		m.Per.Set(cInter.eInter.eAddSub, 0f, 1f, Mathf.Max(frame, 0.01f));
@@ -1115,7 +1110,6 @@ public class TrainBody : MonoBehaviour
 	/// </summary>
 	public void OneTrackDrift(int dir, float frame, float jump)
 	{
-		m_OneTrackDir = dir;
 		if (dir == 0)
 		{
 			SetBtlFlg(eTrailBtlFlg.eTBF_1TRACK_DRIFT_L, eTrailBtlFlg.eTBF_1TRACK_DRIFT_R, false);
@@ -1512,11 +1506,6 @@ public class TrainBody : MonoBehaviour
 		m_Katarin.Set(inter, to, t);
 	}
 
-	public float GetKatarin()
-	{
-		return m_Katarin.Get();
-	}
-
 	public void EngineStart()
 	{
 		if (mTrainBodyData != null)
@@ -1577,7 +1566,7 @@ public class TrainBody : MonoBehaviour
 	{
 		if (m_Aura == null)
 		{
-			m_Aura = cGameMgr.Instance.GetTrainAura(this);
+			m_Aura = SingletonMonoBehaviour<cGameMgr>.Instance.GetTrainAura(this);
 		}
 	}
 
@@ -1602,17 +1591,17 @@ public class TrainBody : MonoBehaviour
 		if (m_WheelFireL > 0f)
 		{
 			m_WheelFireL -= t;
-			if (cGameMgr.Instance.TrackFire_L != null && m_Speed > 0f)
+			if (SingletonMonoBehaviour<cGameMgr>.Instance.TrackFire_L != null && m_Speed > 0f)
 			{
-				cGameMgr.Instance.TrackFire_L.Play(DriftFL != null ? DriftFL : transform);
+				SingletonMonoBehaviour<cGameMgr>.Instance.TrackFire_L.Play(DriftFL != null ? DriftFL : transform);
 			}
 		}
 		if (m_WheelFireR > 0f)
 		{
 			m_WheelFireR -= t;
-			if (cGameMgr.Instance.TrackFire_R != null && m_Speed > 0f)
+			if (SingletonMonoBehaviour<cGameMgr>.Instance.TrackFire_R != null && m_Speed > 0f)
 			{
-				cGameMgr.Instance.TrackFire_R.Play(DriftFR != null ? DriftFR : transform);
+				SingletonMonoBehaviour<cGameMgr>.Instance.TrackFire_R.Play(DriftFR != null ? DriftFR : transform);
 			}
 		}
 	}
@@ -1640,18 +1629,18 @@ public class TrainBody : MonoBehaviour
 	//==================================================================================================
 	public void BodyHit(TrainCollision col, Collision other, TrainCollision hit)
 	{
-		if (cGameMgr.Instance.mComicMgr != null && cGameMgr.Instance.mComicMgr.mScriptEngine != null)
+		if (SingletonMonoBehaviour<cGameMgr>.Instance.mComicMgr != null && SingletonMonoBehaviour<cGameMgr>.Instance.mComicMgr.mScriptEngine != null)
 		{
-			cGameMgr.Instance.mComicMgr.mScriptEngine.BodyHit(this, col);
+			SingletonMonoBehaviour<cGameMgr>.Instance.mComicMgr.mScriptEngine.BodyHit(this, col);
 		}
 		SetBtlFlg(eTrailBtlFlg.eTBF_CLASH, true);
 		if (mParentOrg != null)
 		{
 			mParentOrg.PlayBodyHit_M(m_OrgNo);
 		}
-		if (cGameMgr.Instance.BodyHitParticle != null && col != null)
+		if (SingletonMonoBehaviour<cGameMgr>.Instance.BodyHitParticle != null && col != null)
 		{
-			cGameMgr.Instance.BodyHitParticle.Play(col.transform.position);
+			SingletonMonoBehaviour<cGameMgr>.Instance.BodyHitParticle.Play(col.transform.position);
 		}
 	}
 

@@ -74,8 +74,8 @@ public class TrainBodyData : MonoBehaviour
 
 	[Header("雨")]
 	public float RainRate;
-	public int WindowRain;
 	public Transform mRainSplushChecker;
+	public MoveWindowRain[] WindowRainList = new MoveWindowRain[0];
 	public ParticleSystem[] RainParticle = new ParticleSystem[0];
 	public ParticleSystem[] RainSplush = new ParticleSystem[0];
 
@@ -95,12 +95,10 @@ public class TrainBodyData : MonoBehaviour
 	public AudioClip[] SEList = new AudioClip[0];
 	public AudioClip WinSE;
 
-	protected bool IsMenu;
 	cInter m_DoorPer = new cInter();
 	Transform m_SplushTarget;
 	int m_SplushCnt;
 	bool m_IsSplush;
-	bool m_IsEngine;
 	bool m_IsInit;
 
 	//==================================================================================================
@@ -137,14 +135,14 @@ public class TrainBodyData : MonoBehaviour
 				mBodyMat.MeshList.Add(m);
 			}
 		}
-		if (FireTree != null && BodyFireParticle == null && cGameMgr.Instance.BodyFireParticle != null)
+		if (FireTree != null && BodyFireParticle == null && SingletonMonoBehaviour<cGameMgr>.Instance.BodyFireParticle != null)
 		{
-			BodyFireParticle = cGameMgr.Instance.MgrInstantiate<BodyFireParticleEntity>(cGameMgr.Instance.BodyFireParticle);
-			cGameMgr.Instance.InitTransform(FireTree, BodyFireParticle.transform);
+			BodyFireParticle = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<BodyFireParticleEntity>(SingletonMonoBehaviour<cGameMgr>.Instance.BodyFireParticle);
+			SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(FireTree, BodyFireParticle.transform);
 		}
-		if (BodyHitParticle == null && cGameMgr.Instance.BodyHitParticle != null)
+		if (BodyHitParticle == null && SingletonMonoBehaviour<cGameMgr>.Instance.BodyHitParticle != null)
 		{
-			BodyHitParticle = cGameMgr.Instance.MgrInstantiate<BodyHitEffect>(cGameMgr.Instance.BodyHitParticle);
+			BodyHitParticle = SingletonMonoBehaviour<cGameMgr>.Instance.MgrInstantiate<BodyHitEffect>(SingletonMonoBehaviour<cGameMgr>.Instance.BodyHitParticle);
 			BodyHitParticle.transform.SetParent(transform, false);
 		}
 	}
@@ -179,7 +177,6 @@ public class TrainBodyData : MonoBehaviour
 	public void SetMenuMode(TrainOrg t)
 	{
 		mTrainOrg = t;
-		IsMenu = true;
 		StopRainParticle();
 		SetShowFlontLight(true);
 	}
@@ -233,6 +230,10 @@ public class TrainBodyData : MonoBehaviour
 			{
 				FrontDoorT.localRotation = Quaternion.Euler(0f, -FrontDoorAngle * m_DoorPer.Get(), 0f);
 			}
+		}
+		for (int i = 0; i < WindowRainList.Length; i++)
+		{
+			if (WindowRainList[i].gameObject.activeSelf) { WindowRainList[i].UpdateProc(t); }
 		}
 		// 相手の車体が近いと水しぶき
 		if (m_SplushTarget != null && RainRate > 0f && m_SplushCnt > 0)
@@ -411,15 +412,19 @@ public class TrainBodyData : MonoBehaviour
 	//==================================================================================================
 	//雨
 	//==================================================================================================
+	//窓の雨 (0で消える)
+	public void SetWindowRain(int rain_pow)
+	{
+		for (int i = 0; i < WindowRainList.Length; i++)
+		{
+			WindowRainList[i].SetAlpha(rain_pow > 0 ? 1f : 0f, 1f);
+		}
+	}
+
 	public void SetRainRate(float rate)
 	{
 		RainRate = rate;
 		RateRainParticle(rate, rate > 0f);
-	}
-
-	public void SetWindowRain(int rain_pow)
-	{
-		WindowRain = rain_pow;
 	}
 
 	public void RateRainParticle(float rate, bool is_play)
@@ -487,7 +492,7 @@ public class TrainBodyData : MonoBehaviour
 
 	public void TrackBom(int mode)
 	{
-		if (mBody == null || cGameMgr.Instance.mTrackBomPrefab == null)
+		if (mBody == null || SingletonMonoBehaviour<cGameMgr>.Instance.mTrackBomPrefab == null)
 		{
 			return;
 		}
@@ -495,7 +500,7 @@ public class TrainBodyData : MonoBehaviour
 		{
 			if (mBody.m_Track[i] != null)
 			{
-				cGameMgr.Instance.mTrackBomPrefab.Bom(mBody.m_Track[i].transform, mode);
+				SingletonMonoBehaviour<cGameMgr>.Instance.mTrackBomPrefab.Bom(mBody.m_Track[i].transform, mode);
 			}
 		}
 	}
@@ -544,7 +549,6 @@ public class TrainBodyData : MonoBehaviour
 
 	public void EngineStart()
 	{
-		m_IsEngine = true;
 		if (EngineSmoke != null)
 		{
 			EngineSmoke.Play();
@@ -553,16 +557,10 @@ public class TrainBodyData : MonoBehaviour
 
 	public virtual void EngineStop()
 	{
-		m_IsEngine = false;
 		if (EngineSmoke != null)
 		{
 			EngineSmoke.Stop();
 		}
-	}
-
-	public bool IsEngine()
-	{
-		return m_IsEngine;
 	}
 
 	public void TarbinSmoke()

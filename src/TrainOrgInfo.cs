@@ -27,17 +27,17 @@ public class TrainOrgInfo : MonoBehaviour
 	public bool LoadTbl(string name)
 	{
 		Org = Define.SearchOrg(name);
-		string text = cGameMgr.Instance.Loader.LoadString("train", name);
+		string text = SingletonMonoBehaviour<cGameMgr>.Instance.Loader.LoadString("train", name);
 		if (text == null)
 		{
 			Debug.LogError(name + " TrainTbl Null!!");
-			text = cGameMgr.Instance.Loader.LoadString("train", "H2000");
+			text = SingletonMonoBehaviour<cGameMgr>.Instance.Loader.LoadString("train", "H2000");
 			if (text == null)
 			{
 				return false;
 			}
 		}
-		string[] line = cGameMgr.Instance.ReadTblLine(text);
+		string[] line = SingletonMonoBehaviour<cGameMgr>.Instance.ReadTblLine(text);
 		if (pNotch_Info == null)
 		{
 			pNotch_Info = gameObject.GetComponent<NotchInfo>();
@@ -49,7 +49,7 @@ public class TrainOrgInfo : MonoBehaviour
 		pNotch_Info.Clear();
 		for (int i = 0; i < line.Length; i++)
 		{
-			string[] tag = cGameMgr.Instance.ReadTbl(line[i]);
+			string[] tag = SingletonMonoBehaviour<cGameMgr>.Instance.ReadTbl(line[i]);
 			if (tag.Length == 0)
 			{
 				continue;

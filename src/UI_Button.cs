@@ -15,13 +15,15 @@ public class UI_Button : MonoBehaviour
 
 	void OnPress(bool is_down)
 	{
-		if(is_down) {
+		if(is_down)
+		{
 			DragSum = Vector2.zero;
 			IsDrag = false;
 			return;
 		}
 		//離した時に合計の移動量を送る
-		if(IsDrag && DragEvent != null) {
+		if(IsDrag && DragEvent != null)
+		{
 			DragEvent(BtnNo, DragSum);
 		}
 	}

@@ -32,12 +32,14 @@ public class UI_OverBtn : MonoBehaviour
 	{
 		if(PressEvent != null) { PressEvent(BtnNo, is_down); }
 
-		if(is_down) {
+		if(is_down)
+		{
 			IsPress = true;
 			return;
 		}
 		//離した時にまだ上に居れば押下
-		if(IsPress && IsHover) {
+		if(IsPress && IsHover)
+		{
 			IsPress = false;
 			OnBtnPress();
 			return;
@@ -62,7 +64,8 @@ public class UI_OverBtn : MonoBehaviour
 
 	protected virtual void Update()
 	{
-		if(!Scale.IsStop()) {
+		if(!Scale.IsStop())
+		{
 			Scale.UpDate(Time.unscaledDeltaTime);
 			SingletonMonoBehaviour<cGameMgr>.Instance.SetScale(ScaleTree, Scale);
 		}

@@ -31,7 +31,8 @@ public class UI_TabBtn : MonoBehaviour
 
 	public void ChangeLanguage(Define.eSysMsgType type, int first)
 	{
-		for(int i = 0; i < TabBtnList.Count; i++) {
+		for(int i = 0; i < TabBtnList.Count; i++)
+		{
 			TabBtnList[i].BtnLabel.text = SingletonMonoBehaviour<cGameMgr>.Instance.SearchSysMsgString((int)type, first + i);
 		}
 	}

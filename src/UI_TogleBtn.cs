@@ -17,10 +17,14 @@ public class UI_TogleBtn : UI_OverBtn
 		ToggleFlg = on;
 		Per.Set(cInter.eInter.eSub, on ? 1.0f : 0.0f, t);
 		UpdateKnob();
-		if(se) {
-			if(on) {
+		if(se)
+		{
+			if(on)
+			{
 				SingletonMonoBehaviour<cGameMgr>.Instance.PlayUITglOn();
-			} else {
+			}
+			else
+			{
 				SingletonMonoBehaviour<cGameMgr>.Instance.PlayUITglOff();
 			}
 		}
@@ -29,17 +33,20 @@ public class UI_TogleBtn : UI_OverBtn
 
 	public void ChangeLanguage()
 	{
-		if(BtnLabel != null) {
+		if(BtnLabel != null)
+		{
 			BtnLabel.text = ToggleFlg ? OnStr : OffStr;
 		}
 	}
 
 	void UpdateKnob()
 	{
-		if(Knob != null) {
+		if(Knob != null)
+		{
 			SingletonMonoBehaviour<cGameMgr>.Instance.SetLocalPosX(Knob, (Per.Get() * 2.0f - 1.0f) * KnobW);
 		}
-		if(OnSprite != null) {
+		if(OnSprite != null)
+		{
 			OnSprite.alpha = Per.Get();
 		}
 	}
@@ -47,7 +54,8 @@ public class UI_TogleBtn : UI_OverBtn
 	protected override void Update()
 	{
 		base.Update();
-		if(!Per.IsStop()) {
+		if(!Per.IsStop())
+		{
 			Per.UpDate(Time.unscaledDeltaTime);
 			UpdateKnob();
 		}

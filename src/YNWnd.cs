@@ -145,15 +145,24 @@ public class YNWnd : UIInputTree
 		if(ctrl.KeyBordX < 0 || ctrl.mPadAxis[0].Digital.x < 0.0f) { x = -1; }
 		else if(ctrl.KeyBordX > 0 || ctrl.mPadAxis[0].Digital.x > 0.0f) { x = 1; }
 
-		if(!IsArm) {
+		if(!IsArm)
+		{
 			if(!enter && !escape && x == 0) { IsArm = true; }
-		} else if(OldX == 0 && x < 0) {
+		}
+		else if(OldX == 0 && x < 0)
+		{
 			OnLeft();
-		} else if(OldX == 0 && x > 0) {
+		}
+		else if(OldX == 0 && x > 0)
+		{
 			OnRight();
-		} else if(OldEnter && !enter) {
+		}
+		else if(OldEnter && !enter)
+		{
 			OnEnter();
-		} else if(OldEscape && !escape) {
+		}
+		else if(OldEscape && !escape)
+		{
 			OnReturn();
 		}
 		OldEnter = enter && IsArm;

@@ -227,7 +227,6 @@ public class cAssetLoader : MonoBehaviour
 			clip_list.Add(LoadAudioClip(ab, clip + read[0]));
 			tbl_list.Add(ReadLoopTbl(read, 1));
 		}
-		moter.AssetName = file;
 		moter.moter_clip = clip_list.ToArray();
 		moter.moter_tbl = tbl_list.ToArray();
 	}
