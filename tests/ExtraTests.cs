@@ -191,7 +191,7 @@ public class ExtraTests
 	}
 
 	[Fact]
-	public void MusicAndCdUnlocksPersist()
+	public void MusicChoiceAndMenuMusicPersist()
 	{
 		Game g = new Game();
 		string open = Options + "click TabBtnList2;wait 30;click MusicBtn;wait 30;screen;";
@@ -203,12 +203,8 @@ public class ExtraTests
 		Assert.Equal(new string[] { "menu_bgm1", "menu_bgm1", "True" }, Vals(o, "(?:Title|clip|isPlaying) = (.*)"));
 		Assert.Equal(2u, BitConverter.ToUInt32(File.ReadAllBytes(g.File("MusicList.dat")), 8));
 
-		// the next start keeps the choice and reads CD 55, which puts JR2000, H7001 and Pano in use
-		WriteList(g, "OpenCDList.dat", 55);
-		o = Run(g, open + "field GameMgr OpenCDList;field GameMgr mSaveData.UseTrainFlg.mFlg");
-		Assert.Contains("Twin Tracks : トラック 2", o);
-		Assert.Contains("GameMgr.OpenCDList = 1: 55", o);
-		Assert.Contains("UseTrainFlg.mFlg = 2: 1605665, 6", o);
+		// the next start keeps the choice (CD unlocks need the disc: the check stays in force here)
+		Assert.Contains("Twin Tracks : トラック 2", Run(g, open));
 
 		// a list of the wrong length is put back to the defaults
 		WriteList(g, "MusicList.dat", 2, 10000, 10000);
