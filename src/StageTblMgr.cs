@@ -116,6 +116,7 @@ public class StageTblMgr : MonoBehaviour
 					break;
 				default:
 					Debug.LogError("StageTbl unknown tag " + c[0] + " line " + (i + 1));
+					Remove();
 					return false;
 				}
 			}
