@@ -285,7 +285,7 @@ public static partial class GameScene
 	// Fields set at run time, never filled in a view.
 	static readonly string[] NoFillName = { "ChildTree" };
 	// Types made at run time, never filled in a view.
-	static readonly System.Type[] NoFill = { typeof(TrainOrg), typeof(TrainBody), typeof(cGameMgr), typeof(RenderTexture), typeof(AudioClip), typeof(Shader), typeof(Cubemap) };
+	static readonly System.Type[] NoFill = { typeof(TrainOrg), typeof(TrainBody), typeof(cGameMgr), typeof(RenderTexture), typeof(AudioClip), typeof(Shader), typeof(Cubemap), typeof(VolLight) };
 
 	// Fills every null public Object field of c (and of the components it makes) with a child named after the
 	// field, as the inspector wires a prefab; a field of an ancestor's type gets that ancestor.
