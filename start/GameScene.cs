@@ -285,7 +285,7 @@ public static partial class GameScene
 	// Fields set at run time, never filled in a view.
 	static readonly string[] NoFillName = { "ChildTree" };
 	// Types made at run time, never filled in a view.
-	static readonly System.Type[] NoFill = { typeof(TrainOrg), typeof(TrainBody), typeof(cGameMgr), typeof(RenderTexture), typeof(AudioClip), typeof(Shader), typeof(Cubemap), typeof(VolLight) };
+	static readonly System.Type[] NoFill = { typeof(TrainOrg), typeof(TrainBody), typeof(cGameMgr), typeof(RenderTexture), typeof(AudioClip), typeof(Shader), typeof(Cubemap) };
 
 	// Fills every null public Object field of c (and of the components it makes) with a child named after the
 	// field, as the inspector wires a prefab; a field of an ancestor's type gets that ancestor.
@@ -323,6 +323,10 @@ public static partial class GameScene
 			}
 			object v = Make(t, fi.Name, c.gameObject);
 			fi.SetValue(c, v);
+			if (v is VolLight)
+			{
+				((VolLight)v).BaseScale = Vector3.one;	// the prefab's scale at full power
+			}
 			if (v is Component && up.Count < 8)
 			{
 				Fill((Component)v, up, skip);
