@@ -84,13 +84,14 @@ public class RaceTests
 		Game g = new Game();
 		string speed = "field TrainUI km\nfield GameMgr mTrainOrg[0].mBtlTrain.Notch\n";
 		string rail = "field GameMgr mTrainOrg[0].BodyList[0].m_Track[0].FrontWheel.NowRail.Parent.RailIndex\n";
+		string roll = "wait 30\nfield GameMgr mTrainOrg[0].BodyList[1].transform.eulerAngles\n";
 		string colour = "press Joystick1Button5\nwait 30\npress Joystick1Button4\nwait 30\npress Joystick1Button4\nwait 30\npress Joystick1Button5\nwait 30\npress Joystick1Button5\nwait 30\n";
 		string o = g.Run(FreeRun + colour + "press Return\nwait 600\n" + speed + "hold Joystick1Button1\nwait 30\n" + speed
 			+ "release Joystick1Button1\n" + Go + "wait 600\n" + speed + "release Joystick1Button0\nhold Joystick1Button1\nwait 60\n" + speed
 			+ "release Joystick1Button1\nhold Joystick1Button3\nwait 30\n" + speed + "release Joystick1Button3\n"
 			+ Go + "wait 300\n" + rail + "hold Joystick1Button5\nwait 30\nrelease Joystick1Button5\nwait 60\n" + rail
 			+ "hold Joystick1Button4\nwait 30\nrelease Joystick1Button4\nwait 60\n" + rail
-			+ "press LeftArrow\nwait 10\npress LeftArrow\nwait 10\nfield GameMgr mTrainOrg[0].BodyList[0].m_Huriko\nscreen");
+			+ "press LeftArrow\n" + roll + "press LeftArrow\n" + roll + "press RightArrow\nwait 10\npress RightArrow\n" + roll + "screen");
 		string[] km = Values(o, "TrainUI.km");
 		string[] notch = Values(o, "mBtlTrain.Notch");
 		// H2000 has 3 colours: the buttons step them round both ways
@@ -105,8 +106,8 @@ public class RaceTests
 		Assert.Matches(@"TimeTree/TimeLabel: 00:[1-3]\d\.\d{3}", o);
 		// the right drift key moves the front bogie to the parallel track (line B, rails 16-31), the left one back
 		Assert.Equal(new string[] { "1", "17", "1" }, Values(o, "RailIndex"));
-		// the tilt keys tilt only trains that can: H2000 stays upright
-		Assert.Equal("0", Values(o, "m_Huriko")[0]);
+		// the tilt keys roll H2000's cars 5 degrees a step, one step each way: Left (HurikoR) to 355 and no further, Right twice over to 5
+		Assert.Equal("355 355 5", string.Join(" ", Values(o, "eulerAngles").Select(v => Num(v.Trim('(', ')').Split(", ")[2]).ToString("0"))));
 		Assert.DoesNotContain("Exception", g.Err);
 	}
 
