@@ -10,9 +10,11 @@ public static partial class Views
 		{
 			Mdl(View<TrainOrg>(org));
 			Mdl(View<TrainBody>(org + "_Body"));
-			Mdl(org == "Deki" ? Deki() : View<TrainBodyData>(org + "_Mdl"));
+			TrainBodyData mdl = org == "Deki" ? Deki() : View<TrainBodyData>(org + "_Mdl");
+			Mdl(mdl);
 			if (org != "Deki")
 			{
+				mdl.AssetNameList.Add("tex_" + org.ToLower());	// its body colour textures
 				Mdl(WireArray(View<PantaData>(org + "_Panta"), "PantaPos", 1));
 			}
 		}
