@@ -47,6 +47,8 @@ public class MenuTests
 		Assert.Contains("MsgWnd(Clone)/WndTree/MsgLabel: E233のステージ", s);
 		// B at the top asks to quit; No closes the question
 		Assert.Equal(new[] { "ゲームを終了しますか？" }, Seq(s, "IsEndWnd/MsgLabel"));
+		// picking a mode writes the mode's own name to its LED line
+		Assert.Equal(new[] { "ストーリー" }, Seq(s, "mLED/LEDLabel0"));
 		Assert.DoesNotContain("IsEndWnd/MsgLabel", s.Substring(s.LastIndexOf("-- screen")));
 		Assert.DoesNotContain("Exception", g.Err);
 	}
@@ -103,6 +105,23 @@ public class MenuTests
 		Assert.Equal(new[] { "X反転 ON" }, Seq(s, "Cross1/X_Invert/BtnLabel"));
 		Assert.Equal(new[] { "軸1 OFF" }, Seq(s, "Cross2/ON_OFF/BtnLabel"));
 		Assert.Equal(new[] { "Z", "Pad0 A" }, Seq(s, "ABtnLabel"));
+		Assert.DoesNotContain("Exception", g.Err);
+	}
+
+	[Fact]
+	public void KeyConfigOpensFromTrainSelectAndSaves()
+	{
+		Game g = new Game();
+		string s = g.Run(Menu + "press RightArrow\nwait 5\npress RightArrow\nwait 5\npress Return\nwait 60\npress Return\nwait 300\nclick mPlayMsg/KeyBtn\nwait 30\n"
+			+ "click ABtn\nwait 20\npress Z\nwait 20\nclick mKeyConfigUI/SaveBtn\nwait 20\nclick mKeyConfigUI/CloseBtn\nwait 30\nscreen");
+		// choosing free run's book turns its LED line to the stage select
+		Assert.Equal(new[] { "フリーラン", "ステージ選択" }, Seq(s, "mLED/LEDLabel2"));
+		Assert.Contains("InfoMsg0/Label: キー設定を保存しました", s);
+		Assert.Equal((int)UnityEngine.KeyCode.Z, Int(g, "Keyconfig.dat", 4));
+		// closing gives back the train select's hints
+		string last = s.Substring(s.LastIndexOf("-- screen"));
+		Assert.DoesNotContain("mKeyConfigUI", last);
+		Assert.Contains("mPlayMsg/TextList3/Label: 色変更", last);
 		Assert.DoesNotContain("Exception", g.Err);
 	}
 

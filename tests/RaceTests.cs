@@ -174,10 +174,11 @@ public class RaceTests
 		Assert.Equal(new string[] { "-1", "1" }, Values(o, "WinTrain"));
 		Assert.DoesNotContain("RecordWnd", o);
 		AtMenu(o);
-		// in battle 1P derails and 2P wins: the banner goes to 2P's side
+		// in battle 1P derails and 2P wins: the no-run script 2992 runs and the banner goes to 2P's side
 		g = new Game();
-		o = g.Run(Battle + Go + "hold Joystick2Button0\n" + Zigzag + Win + "field GameMgr mWinUI.Offset.localPosition\n");
+		o = g.Run(Battle + Go + "hold Joystick2Button0\n" + Zigzag + Win + "field GameMgr mWinUI.Offset.localPosition\nfield Script2992 IsStart\n");
 		Assert.Equal("1", Values(o, "WinTrain")[0]);
+		Assert.Equal("True", Values(o, "Script2992.IsStart")[0]);
 		Assert.Equal("(660.0, -215.0, 0.0)", Values(o, "mWinUI.Offset.localPosition")[0]);
 	}
 
