@@ -218,9 +218,9 @@ public class ExtraTests
 	{
 		Game g = new Game();
 		const string split = "field GameMgr mLiveSplit.mSplitter[0];";
-		// on, off (the timers go), on in the options; a free run to the goal and back
+		// on, off (the timers go), on and saved in the options; a free run to the goal and back
 		string o = Run(g, Options + "click TabBtnList3;wait 30;click LiveSplitBtn;wait 30;field GameMgr mLiveSplit.mSplitter.Length;"
-			+ "click LiveSplitBtn;wait 30;field GameMgr mLiveSplit;click LiveSplitBtn;wait 30;press Escape;wait 60;"
+			+ "click LiveSplitBtn;wait 30;field GameMgr mLiveSplit;click LiveSplitBtn;wait 30;click SaveBtn;wait 30;press Escape;wait 60;"
 			+ "press LeftArrow;wait 5;press LeftArrow;wait 5;press Return;wait 60;press Return;wait 300;" + split
 			+ "hold Joystick1Button0;wait 600;" + split + "wait 6400;" + split + "wait 60;" + split
 			+ "release Joystick1Button0;wait 2;click RecordWnd/CloseBtn;wait 600;" + split);
@@ -232,6 +232,16 @@ public class ExtraTests
 		Assert.Matches(@"GameFrame=7.73\d*, RealTime=7.73\d*, BtlFrame=6.71", v[1]);
 		Assert.Equal(v[2].Substring(v[2].IndexOf("BtlFrame")), v[3].Substring(v[3].IndexOf("BtlFrame")));
 		Assert.NotEqual(v[2], v[3]);
+
+		// a battle (mode 1), the option loaded: the slot starts afresh; battle time stops at the battle's end, story time at the menu
+		o = Run(g, Menu + "press RightArrow;wait 5;press Return;wait 60;press Return;wait 300;press Return;wait 30;press Keypad5;wait 30;press Joystick2Button0;wait 30;"
+			+ string.Concat(Enumerable.Repeat("press Keypad4;wait 20;", 4)) + "press Joystick2Button0;wait 600;" + split + "hold Joystick1Button0;hold Joystick2Button0;wait 7200;"
+			+ split + "wait 60;" + split + "release Joystick1Button0;release Joystick2Button0;wait 400;press Joystick1Button0;wait 400;" + split);
+		v = Vals(o, @"mSplitter\[0\] = \{(.*)\}");
+		Assert.Equal(new string[] { "1100", "1110", "1110", "1111" }, v.Select(x => string.Concat(Vals(x, @"(?:Start|End)=(\d)"))));
+		Assert.Matches(@"GameFrame=7.7\d*, RealTime=7.7\d*, BtlFrame=6.7", v[0]);
+		Assert.Equal(v[1].Substring(v[1].IndexOf("BtlFrame")), v[2].Substring(v[2].IndexOf("BtlFrame")));
+		Assert.NotEqual(v[1], v[2]);
 	}
 
 	[Fact]

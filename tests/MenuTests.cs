@@ -57,26 +57,31 @@ public class MenuTests
 	public void OptionsSaveAndReadBackAndCloseKeepsFile()
 	{
 		Game g = new Game();
-		string s = g.Run(Menu + Options + "click LangBtn\nclick HuriganaBtn\nclick FrameRateBtn\nwait 30\npress RightArrow\nwait 30\n"
-			+ "click HDRBtn\nclick RainBtn\nclick RefBtn\nclick DrawSel/Right\nwait 20\nclick MeterSel/Right\nwait 20\nclick SmokeSel/Right\nwait 20\npress RightArrow\nwait 30\n"
-			+ "drag BGMVol 100 0\ndrag SEVol -200 0\ndrag OtherVol -100 0\nclick MenuBGMSel/Right\nwait 20\npress RightArrow\nwait 30\nclick LiveSplitBtn\nwait 30\nclick SaveBtn\nwait 30\nscreen");
+		string s = g.Run(Menu + Options + "click LangBtn\nclick HuriganaBtn\nclick FrameRateBtn\nclick FullScreenBtn\nwait 30\npress RightArrow\nwait 30\n"
+			+ "click HDRBtn\nclick RainBtn\nclick RefBtn\nclick DrawSel/Right\nwait 20\nclick MeterSel/Right\nwait 20\nclick SmokeSel/Right\nwait 20\nclick ResoRefSel/Right\nwait 20\npress RightArrow\nwait 30\n"
+			+ "drag BGMVol 100 0\ndrag SEVol -200 0\ndrag OtherVol -100 0\ndrag RainVol -50 0\ndrag ClashVol -100 0\ndrag TarbinVol -150 0\ndrag KQVol -200 0\nclick KQSoundBtn\nclick TokyoBtn\nclick GNSoundBtn\nclick MenuBGMSel/Right\nwait 20\npress RightArrow\nwait 30\nclick LiveSplitBtn\nwait 30\nclick SaveBtn\nwait 30\nscreen");
 		Assert.Contains("InfoMsg0/Label: Saved", s);
 		Assert.Equal(new[] { "システム", "System" }, Seq(s, "TabBtnList0/BtnLabel"));
 		Assert.Equal(new[] { "日本語", "English" }, Seq(s, "LangBtn/BtnLabel"));
+		// full screen is Screen.fullScreen (the player keeps it), not in Option.dat
+		Assert.Equal(new[] { "OFF", "ON" }, Seq(s, "FullScreenBtn/BtnLabel"));
 		byte[] opt = File.ReadAllBytes(g.File("Option.dat"));
 		Assert.Equal(93, opt.Length);
-		// language, flags (light effect, rain, reflection off; LiveSplit on), BGM/SE/talk %, draw, meter, smoke, menu BGM, vsync, furigana
-		Assert.Equal(new[] { 1, 0xF00, 100, 0, 50, 3, 1, 1, 1 }, new[] { 24, 32, 36, 40, 48, 64, 68, 72, 80 }.Select(i => BitConverter.ToInt32(opt, i)));
+		// language, flags (light effect, rain, reflection, KQ/Tokyo/GN sound off; random OP trains, LiveSplit on), BGM/SE/rain/talk/clash/turbine %,
+		// reflection size, draw, meter, smoke, KQ %, menu BGM, vsync, furigana
+		Assert.Equal(new[] { 1, 0x800, 100, 0, 75, 50, 50, 25, 3, 3, 1, 1, 0, 1 }, new[] { 24, 32, 36, 40, 44, 48, 52, 56, 60, 64, 68, 72, 76, 80 }.Select(i => BitConverter.ToInt32(opt, i)));
 		Assert.Equal(new byte[] { 0, 0, 0, 0, 0 }, opt[88..93]);
 
 		// second start: English labels and the saved values; Close (Escape) leaves the file as it was
 		s = g.Run(Menu + Options + "press RightArrow\nwait 30\npress RightArrow\nwait 30\nclick KQSoundBtn\nwait 10\npress Escape\nwait 60\nscreen");
 		Assert.Contains("mMenuMode/ModeLabel: Story", s);
 		foreach (string l in new[] { "FrameRateBtn/BtnLabel: 30fps", "DrawSel/LabelA: 1600m", "MeterSel/LabelA: Digital", "SmokeSel/LabelA: Normal", "HDRBtn/BtnLabel: OFF", "RainBtn/BtnLabel: OFF",
-			"BGMVolBtn/BtnLabel: 100", "SEVolBtn/BtnLabel: 0", "OtherVolBtn/BtnLabel: 50", "MenuBGMSel/LabelA: Menu music 2" })
+			"BGMVolBtn/BtnLabel: 100", "SEVolBtn/BtnLabel: 0", "OtherVolBtn/BtnLabel: 50", "MenuBGMSel/LabelA: Menu music 2",
+			"RainVolBtn/BtnLabel: 75", "ClashVolBtn/BtnLabel: 50", "TarbinVolBtn/BtnLabel: 25", "KQVolBtn/BtnLabel: 0", "ResoRefSel/LabelA: 512", "TokyoBtn/BtnLabel: OFF", "GNSoundBtn/BtnLabel: OFF" })
 		{
 			Assert.Contains(l, s);
 		}
+		Assert.Equal(new[] { "OFF", "ON" }, Seq(s, "KQSoundBtn/BtnLabel"));
 		Assert.Equal("Select mode", Seq(s, "TextList0/Label")[^1]);
 		Assert.Equal(opt, File.ReadAllBytes(g.File("Option.dat")));
 		Assert.DoesNotContain("Exception", g.Err);
