@@ -1,7 +1,7 @@
 using UnityEngine;
 using static GameScene;
 
-// The prefabs a race loads: the HUD (TrainUI with its record window and rank), the win banner, the train camera.
+// The prefabs a race loads: the HUD (TrainUI with its record window and rank), the win banner, the train camera, the script effects.
 public static partial class Views
 {
 	public static void Race()
@@ -51,6 +51,9 @@ public static partial class Views
 		tc.CamPosZ.transform.SetParent(tc.CamRotX.transform, false);
 		tc.FreeCamPos.SetParent(tc.CamPosZ.transform, false);
 		Reg("Prefab/TrainCamPos", tc);
+		// the script effects: the gas turbine (its rotor turns) and the effect in front of the script camera (PosTree moves, the renderer fades)
+		Reg("Prefab/TarbineMdl", WireArray(View<TarbineMdl>("TarbineMdl"), "Rotor", 1));
+		Reg("Prefab/CamFrontEffectTak", WireArray(Wire(View<CamFrontTakmis>("CamFrontEffectTak"), "PosTree"), "mRenderer", 1));
 
 		// the train select's character panels (1P, 2P) in the menu scene
 		TrainSelect ts = ((GameObject)Resources.Load("Prefab/MenuScene")).GetComponent<MenuSceneMgr>().mTrainSelect;

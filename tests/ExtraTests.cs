@@ -151,6 +151,11 @@ public class ExtraTests
 		Run(g, "wait 5;button ReleaseMgr Rename;button ReleaseMgr Output");
 		Assert.Contains("実行ファイルが見つかりません", g.Err);
 		Assert.True(File.Exists(g.File("Release_build/Other.exe")));
+
+		// ScriptEngine: the gas turbine shows its model, the effect in front of the script camera fades in
+		o = Run(g, Menu + "button ScriptEngine ガスタービン;button ScriptEngine タクミサイル;wait 10;"
+			+ "field ScriptEngine mTarbine.gameObject.activeSelf;field ScriptEngine mCamFrontTakmis.gameObject.activeSelf");
+		Assert.Equal(new string[] { "True", "True" }, Vals(o, @"activeSelf = (.*)"));
 	}
 
 	const string Museum = Menu + "press RightArrow;wait 5;press RightArrow;wait 5;press RightArrow;wait 5;press Return;wait 60;";
