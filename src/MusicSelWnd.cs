@@ -10,25 +10,16 @@ public class MusicSelWnd : MonoBehaviour
 	[Serializable]
 	public class FileCheker
 	{
-		//調べるフォルダ(選ばれていなければ読めるディスクドライブ)
-		public string GameFolder = "";
-
+		//読めるディスクドライブを調べる
 		public bool OpenGameFolder()
 		{
 			List<string> dirs = new List<string>();
-			if(!string.IsNullOrEmpty(GameFolder))
+			DriveInfo[] drives = DriveInfo.GetDrives();
+			for(int i = 0; i < drives.Length; i++)
 			{
-				dirs.Add(GameFolder);
-			}
-			else
-			{
-				DriveInfo[] drives = DriveInfo.GetDrives();
-				for(int i = 0; i < drives.Length; i++)
+				if(drives[i].DriveType == DriveType.CDRom && drives[i].IsReady)
 				{
-					if(drives[i].DriveType == DriveType.CDRom && drives[i].IsReady)
-					{
-						dirs.Add(drives[i].RootDirectory.FullName);
-					}
+					dirs.Add(drives[i].RootDirectory.FullName);
 				}
 			}
 			dirs.RemoveAll(d => !Directory.Exists(d));
@@ -84,6 +75,7 @@ public class MusicSelWnd : MonoBehaviour
 			SingletonMonoBehaviour<cGameMgr>.Instance.InitTransform(Grid.transform, row.transform);
 			row.gameObject.SetActive(true);
 			MusicTbl tbl = list[i];
+			row.name = tbl.FileName;
 			row.HoverChkPressEvent = () => { OnRow(tbl); };
 			RowList.Add(row);
 			RowMusic.Add(tbl);
@@ -104,9 +96,10 @@ public class MusicSelWnd : MonoBehaviour
 		UpdateMusicInfo();
 	}
 
+	//ローダーが開ける曲バンドルがあるか
 	bool IsFile(MusicTbl tbl)
 	{
-		return File.Exists(SingletonMonoBehaviour<cGameMgr>.Instance.DataPath + "bgm/" + tbl.FileName);
+		return SingletonMonoBehaviour<cGameMgr>.Instance.Loader.BundleChk("bgm/" + tbl.FileName);
 	}
 
 	//曲ファイルの有無を表示し直す

@@ -30,7 +30,7 @@ public class cAssetLoader : MonoBehaviour
 		return File.Exists(path);
 	}
 
-	//バンドルのフォルダ (パック優先、無ければ本体の場所)
+	//バンドルの場所 (パックのフォルダ優先、無ければ本体の場所)
 	string BundlePath(string name)
 	{
 		string base_path = SingletonMonoBehaviour<cGameMgr>.Instance.DataPath;
@@ -40,6 +40,13 @@ public class cAssetLoader : MonoBehaviour
 			if (Directory.Exists(path)) { return path; }
 		}
 		return base_path + name;
+	}
+
+	//バンドルがあるか (フォルダかファイル、読込と同じ場所)
+	public bool BundleChk(string name)
+	{
+		string path = BundlePath(name);
+		return Directory.Exists(path) || File.Exists(path);
 	}
 
 	AssetBundle OpenBundle(string name)

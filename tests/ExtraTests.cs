@@ -34,29 +34,55 @@ public class ExtraTests
 		return o.Substring(o.LastIndexOf(h)).Split("-- screen")[1];
 	}
 
-	// disk_info_ss.bin: version 3, one CD of two tracks, no download data
-	static readonly byte[] DiskInfo = { 3, 1, 0, 2, 100, 0, 200, 0, 44, 1, 0, 0 };
+	// The shipped download folder (d5/disk_info_ss.bin: version 3, one CD of two tracks; d5/bgm/menu_bgm3)
+	static string Served(string name)
+	{
+		return Path.Combine(DownloadServer.Shipped(), "d5", name);
+	}
 
 	[Fact]
 	public void DiskInfoDownloadsViaProxy()
 	{
-		string srv = Path.Combine(Path.GetTempPath(), "dl-" + Guid.NewGuid());
-		string bin = Path.Combine(srv, "d5", "disk_info_ss.bin");
-		Directory.CreateDirectory(Path.GetDirectoryName(bin));
-		File.WriteAllBytes(bin, DiskInfo);
-		DownloadServer s = DownloadServer.Start(srv, 0);
+		DownloadServer s = DownloadServer.Start(DownloadServer.Shipped(), 0);
+		Game g = new Game();
+		g.Env["http_proxy"] = "http://127.0.0.1:" + s.Port;
 		try
 		{
-			Game g = new Game();
-			g.Env["http_proxy"] = "http://127.0.0.1:" + s.Port;
 			// a second press within 10 s is refused
 			string o = Run(g, Options + "click TabBtnList3;wait 30;click DiskInfoChkBtn;wait 550;screen;press Return;wait 10;click DiskInfoChkBtn;wait 30;screen");
 			Assert.Contains("MsgLabel: 曲データを更新しました", Shot(o, 1358));
 			Assert.Contains("取得\\nVer:3", Shot(o, 1358));
 			Assert.Contains("MsgLabel: 少し待ってからやり直してください", Shot(o, 1400));
-			Assert.Equal(DiskInfo, File.ReadAllBytes(g.File("InGameData/disk_info_ss.bin")));
-			// the next start reads the saved file
-			Assert.Contains("取得\\nVer:3", Run(g, Options + "click TabBtnList3;wait 30;screen"));
+			Assert.Equal(File.ReadAllBytes(Served("disk_info_ss.bin")), File.ReadAllBytes(g.File("InGameData/disk_info_ss.bin")));
+		}
+		finally
+		{
+			s.Stop();
+		}
+		// the next start reads the saved file; with the server down the error shows
+		string o2 = Run(g, Options + "click TabBtnList3;wait 30;screen;click DiskInfoChkBtn;wait 60;screen");
+		Assert.Contains("取得\\nVer:3", Shot(o2, 808));
+		Assert.Contains("MsgLabel: ダウンロードできませんでした\\n", Shot(o2, 868));
+	}
+
+	[Fact]
+	public void MusicDownloadPlaysAsMenuMusic()
+	{
+		DownloadServer s = DownloadServer.Start(DownloadServer.Shipped(), 0);
+		try
+		{
+			Game g = new Game();
+			g.Env["http_proxy"] = "http://127.0.0.1:" + s.Port;
+			// a shipped track is owned (its row only beeps); menu_bgm3 downloads, then plays as menu music 4
+			string o = Run(g, Options + "click TabBtnList2;wait 30;screen;click menu_bgm0;wait 30;click menu_bgm3;wait 60;screen;press Return;wait 10;"
+				+ string.Concat(Enumerable.Repeat("click MenuBGMSel/Right;wait 30;", 3)) + "click PlayMenuBGMBtn;wait 60;"
+				+ "field MenuScene(Clone) MenuBGMPlayer.Loop_Player.clip;field MenuScene(Clone) MenuBGMPlayer.Loop_Player.isPlaying;field LoadURLMgr mLoadURL.LoadingFlg");
+			Assert.Contains("menu_bgm0/BtnLabel: Morning Platform\n", Shot(o, 808));
+			Assert.Contains("menu_bgm3/BtnLabel: Depot Night (未所持)", Shot(o, 808));
+			Assert.Contains("MsgLabel: ダウンロードしました", Shot(o, 898));
+			Assert.Contains("menu_bgm3/BtnLabel: Depot Night\n", Shot(o, 898));
+			Assert.Equal(File.ReadAllBytes(Served("bgm/menu_bgm3")), File.ReadAllBytes(g.File("InGameData/bgm/menu_bgm3")));
+			Assert.Equal(new string[] { "menu_bgm3", "True", "False" }, Vals(o, " = (.*)"));
 		}
 		finally
 		{

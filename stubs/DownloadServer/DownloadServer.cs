@@ -1,8 +1,10 @@
 // Stands in for the game's download host: a small HTTP server on 127.0.0.1 that serves a folder; point http_proxy at it.
+// `dotnet run --project stubs/DownloadServer -- PORT` serves the folder files/ beside this file until stopped.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 
@@ -15,6 +17,24 @@ public class DownloadServer
 	public int Port
 	{
 		get { return ((IPEndPoint)mListener.LocalEndpoint).Port; }
+	}
+
+	static void Main(string[] args)
+	{
+		DownloadServer s = Start(Shipped(), int.Parse(args[0]));
+		Console.WriteLine("serving " + s.mFolder + " on 127.0.0.1:" + s.Port);
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	// The folder that ships with the server (files/, what the game's download host holds).
+	public static string Shipped()
+	{
+		return Path.Combine(Path.GetDirectoryName(Source()), "files");
+	}
+
+	static string Source([CallerFilePath] string path = "")
+	{
+		return path;
 	}
 
 	// port 0 picks a free port (see Port).

@@ -1,8 +1,10 @@
-// Stand-in for UnityEngine.AssetBundle (engine core): a bundle is a folder, each file an asset named
-// after the file; GameObject assets are views that the host registers.
+// Stand-in for UnityEngine.AssetBundle (engine core): a bundle is a folder, or a zip file of such a
+// folder's files (what a download saves), each file an asset named after the file; GameObject assets
+// are views that the host registers.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -11,6 +13,7 @@ namespace UnityEngine
 		sealed class Entry
 		{
 			public string Name, File, Ext;
+			public byte[] Data;
 			public GameObject View;
 			public Object Main, Sub;
 		}
@@ -56,7 +59,8 @@ namespace UnityEngine
 				if ((norm == k || norm.EndsWith("/" + k)) && (key == null || k.Length > key.Length)) key = k;
 			}
 			bool dir = Directory.Exists(path);
-			if (!dir && key == null)
+			bool zip = !dir && System.IO.File.Exists(path);
+			if (!dir && !zip && key == null)
 			{
 				Debug.LogError("Unable to open archive file: " + path);
 				return null;
@@ -71,6 +75,27 @@ namespace UnityEngine
 				foreach (string f in files)
 				{
 					ab.m_Entries.Add(new Entry { Name = Path.GetFileNameWithoutExtension(f), File = f, Ext = Path.GetExtension(f).ToLowerInvariant() });
+				}
+			}
+			else if (zip)
+			{
+				try
+				{
+					using (ZipArchive z = ZipFile.OpenRead(path))
+					{
+						foreach (ZipArchiveEntry f in z.Entries)
+						{
+							if (f.Name.Length == 0) continue;
+							var ms = new MemoryStream();
+							using (Stream s = f.Open()) s.CopyTo(ms);
+							ab.m_Entries.Add(new Entry { Name = Path.GetFileNameWithoutExtension(f.Name), File = f.FullName, Ext = Path.GetExtension(f.Name).ToLowerInvariant(), Data = ms.ToArray() });
+						}
+					}
+				}
+				catch (InvalidDataException)
+				{
+					Debug.LogError("Unable to open archive file: " + path);
+					return null;
 				}
 			}
 			if (key != null)
@@ -106,8 +131,7 @@ namespace UnityEngine
 		{
 			if (e.Ext == ".png")
 			{
-				byte[] h = new byte[24];
-				using (FileStream fs = System.IO.File.OpenRead(e.File)) fs.ReadAtLeast(h, 24, false);
+				byte[] h = Bytes(e);
 				int w = (h[16] << 24) | (h[17] << 16) | (h[18] << 8) | h[19];
 				int ht = (h[20] << 24) | (h[21] << 16) | (h[22] << 8) | h[23];
 				var tex = new Texture2D(w, ht);
@@ -120,7 +144,7 @@ namespace UnityEngine
 			else if (e.Ext == ".wav")
 			{
 				int channels = 1, freq = 44100, block = 0, bytes = 0;
-				byte[] b = System.IO.File.ReadAllBytes(e.File);
+				byte[] b = Bytes(e);
 				for (int p = 12; p + 8 <= b.Length; )
 				{
 					string id = System.Text.Encoding.ASCII.GetString(b, p, 4);
@@ -142,9 +166,11 @@ namespace UnityEngine
 			}
 			else
 			{
-				e.Main = new TextAsset(e.Name, System.IO.File.ReadAllBytes(e.File));
+				e.Main = new TextAsset(e.Name, Bytes(e));
 			}
 		}
+
+		static byte[] Bytes(Entry e) { return e.Data ?? System.IO.File.ReadAllBytes(e.File); }
 
 		Entry Find(string name)
 		{
