@@ -77,6 +77,18 @@ public class Opening : MonoBehaviour
 			SingletonMonoBehaviour<cGameMgr>.Instance.PlaySysSE(SingletonMonoBehaviour<cGameMgr>.Instance.SoundMgr.TitleCallVo);
 		}
 		IsTitle = true;
+
+		//アトラクト走行: 列車0をステージのCPU設定で走らせ、ゴール(9090)が済んだら列車を作り直して繰り返す
+		cGameMgr mgr = SingletonMonoBehaviour<cGameMgr>.Instance;
+		while(true)
+		{
+			mgr.mControll.mCPURoot.mCPUTrain = mgr.mTrainOrg[0];
+			mgr.mTrainOrg[0].mBtlTrain.SetCPUMode(mgr.mStageTblMgr.CpuDataList[0]);
+			mgr.BtlStart();
+			while(mgr.WinTrain < 0 || !mgr.mComicMgr.ComicList[0].IsEnd) { yield return null; }
+			mgr.ReCreateOPTrain();
+			while(mgr.WaitOP) { yield return null; }
+		}
 	}
 
 	public void Remove()

@@ -1,16 +1,29 @@
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class BootTests
 {
 	const string ToMenu = "wait 400\npress Return\nwait 300\nscreen";
+	const string Pos = "field GameMgr mTrainOrg[0].BodyList[0].BodyTopPos.position\n";
+
+	// The z of each position that Pos printed.
+	static float[] Z(string o)
+	{
+		return Regex.Matches(o, @"BodyTopPos.position = \(.*, (\S+)\)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+	}
 
 	[Fact]
 	public void BootPassesCautionAndReachesMenuWritingSettings()
 	{
 		Game g = new Game();
-		string caution = g.Run("wait 120\nscreen");
+		string caution = g.Run("wait 120\nscreen\nwait 300\n" + Pos + "wait 60\n" + Pos);
 		Assert.Contains("mCaution/ScaleTree/CautionTitle:", caution);
+		// the attract train runs behind the title
+		float[] z = Z(caution);
+		Assert.True(z[1] > z[0] + 10, caution);
 
 		string menu = g.Run(ToMenu);
 		Assert.Contains("mLED/LEDLabel0: ストーリー", menu);
@@ -24,6 +37,20 @@ public class BootTests
 		// the second start reads the files back and leaves them as they were
 		Assert.Contains("mLED/LEDLabel0: ストーリー", g.Run(ToMenu));
 		Assert.Equal(option, File.ReadAllBytes(g.File("Option.dat")));
+		Assert.DoesNotContain("Exception", g.Err);
+	}
+
+	// At the goal script 9090 runs, the trains are built again and train 0 runs again from the start;
+	// a key still opens the menu.
+	[Fact]
+	public void AttractRunEndsAtTheGoalAndStartsAgain()
+	{
+		Game g = new Game();
+		string o = g.Run("wait 6000\n" + Pos + "wait 1200\nfield GameMgr mComicMgr.ComicList[0].IsEnd\n" + Pos + "wait 60\n" + Pos + ToMenu);
+		float[] z = Z(o);
+		Assert.Contains("ComicList[0].IsEnd = True", o);
+		Assert.True(z[1] < z[0] - 5000 && z[2] > z[1] + 10, o);
+		Assert.Contains("mLED/LEDLabel0: ストーリー", o);
 		Assert.DoesNotContain("Exception", g.Err);
 	}
 }
