@@ -56,12 +56,6 @@ public class ComicMgr : MonoBehaviour
 
 	public IEnumerator Create()
 	{
-		cGameMgr mgr = SingletonMonoBehaviour<cGameMgr>.Instance;
-		if (ComicKomaTree == null)
-		{
-			ComicKomaTree = new GameObject("ComicKomaTree");
-			mgr.InitTransform(transform, ComicKomaTree.transform);
-		}
 		if (mPanel == null)
 		{
 			mPanel = ComicKomaTree.GetComponent<UIPanel>();
@@ -86,18 +80,7 @@ public class ComicMgr : MonoBehaviour
 		{
 			LightOverMat = new Material(Shader.Find("Comic/LightOver"));
 		}
-		if (mScriptEngine == null)
-		{
-			mScriptEngine = GetComponentInChildren<ScriptEngine>(true);
-		}
-		if (mScriptEngine == null)
-		{
-			CreateEngine();
-		}
-		else
-		{
-			SetEngine(mScriptEngine);
-		}
+		SetEngine(mScriptEngine);
 		Kakapo_Len.Set(0f);
 		Kakapo_Angle.Set(0f);
 		Kakapo_Pos = Vector3.zero;
@@ -121,48 +104,9 @@ public class ComicMgr : MonoBehaviour
 		return koma;
 	}
 
-	//エンジンが無ければ作る (Awake の前に BG を用意)
-	void CreateEngine()
-	{
-		cGameMgr mgr = SingletonMonoBehaviour<cGameMgr>.Instance;
-		GameObject obj = new GameObject("ScriptEngine");
-		obj.SetActive(false);
-		mgr.InitTransform(transform, obj.transform);
-		mScriptEngine = obj.AddComponent<ScriptEngine>();
-		SetEngine(mScriptEngine);
-		obj.SetActive(true);
-	}
-
 	void SetEngine(ScriptEngine p)
 	{
-		cGameMgr mgr = SingletonMonoBehaviour<cGameMgr>.Instance;
 		p.ParentMgr = this;
-		if (p.BG == null)
-		{
-			GameObject bg = new GameObject("BG");
-			mgr.InitTransform(ComicKomaTree.transform, bg.transform);
-			p.BG = bg.AddComponent<UI2DSprite>();
-			p.BG.color = Color.black;
-			p.BG.width = 1920;
-			p.BG.height = 1080;
-		}
-		if (p.mScriptCam == null)
-		{
-			p.mScriptCam = p.gameObject.AddComponent<ScriptCam>();
-		}
-		if (p.mScriptCam2P == null)
-		{
-			p.mScriptCam2P = p.gameObject.AddComponent<ScriptCam>();
-		}
-		if (p.RailBuffPos == null || p.RailBuffPos.Length == 0)
-		{
-			p.RailBuffPos = new Transform[8];
-			for (int i = 0; i < p.RailBuffPos.Length; i++)
-			{
-				p.RailBuffPos[i] = new GameObject("RailBuffPos" + i).transform;
-				mgr.InitTransform(p.transform, p.RailBuffPos[i]);
-			}
-		}
 		if (p.BuffPosRail == null || p.BuffPosRail.Length < p.RailBuffPos.Length)
 		{
 			p.BuffPosRail = new Rail[p.RailBuffPos.Length];

@@ -3,13 +3,11 @@ using UnityEngine;
 // The scene Unity would load: the root object with cGameMgr and the managers wired into its fields.
 public static partial class GameScene
 {
-	public static cGameMgr Mgr;
-
 	public static void Build()
 	{
 		GameObject root = Scene.Root != null ? Scene.Root : new GameObject("GameMgr");
 		Views.Register();
-		cGameMgr m = Mgr = root.AddComponent<cGameMgr>();
+		cGameMgr m = root.AddComponent<cGameMgr>();
 		m.RootGameObject = root;
 		m.SoundMgr = Add<cSoundMgr>(root, "SoundMgr");
 		m.Loader = Add<cAssetLoader>(root, "Loader");

@@ -11,12 +11,7 @@ public class UI2DSprite : UIBasicSprite
 		set { mSprite = value; }
 	}
 
-	public override Texture mainTexture
-	{
-		get { return mSprite != null ? mSprite.texture : null; }
-	}
-
-	public override void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 		if (mSprite == null)
 		{

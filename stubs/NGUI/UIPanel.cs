@@ -4,7 +4,6 @@ using UnityEngine;
 public class UIPanel : UIRect
 {
 	public float mAlpha = 1f;
-	public int mDepth = 0;
 
 	public override float alpha
 	{

@@ -7,13 +7,13 @@ public class UITexture : UIBasicSprite
 	public Shader mShader;
 	public Rect mRect = new Rect(0f, 0f, 1f, 1f);
 
-	public override Texture mainTexture
+	public Texture mainTexture
 	{
 		get { return mTexture; }
 		set { mTexture = value; }
 	}
 
-	public override Shader shader
+	public Shader shader
 	{
 		get { return mMat != null ? mMat.shader : mShader; }
 		set { mShader = value; }
@@ -25,7 +25,7 @@ public class UITexture : UIBasicSprite
 		set { mRect = value; }
 	}
 
-	public override void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 		Texture tex = mainTexture;
 		if (tex == null)

@@ -44,21 +44,4 @@ public class UIWidget : UIRect
 		get { return mMat; }
 		set { mMat = value; }
 	}
-
-	public virtual Texture mainTexture
-	{
-		get { return null; }
-		set { throw new System.NotImplementedException(GetType() + " has no mainTexture setter"); }
-	}
-
-	public virtual Shader shader
-	{
-		get { return mMat != null ? mMat.shader : null; }
-		set { throw new System.NotImplementedException(GetType() + " has no shader setter"); }
-	}
-
-	// Sizes the widget to its image; a plain widget has none.
-	public virtual void MakePixelPerfect()
-	{
-	}
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 			get { return (object)m_GameObject == null ? base.name : m_GameObject.name; }
 			set { if ((object)m_GameObject == null) base.name = value; else m_GameObject.name = value; }
 		}
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }

@@ -26,7 +26,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine, m_Root;
-		internal string m_MethodName;
 		internal bool m_Done;
 		internal Coroutine m_Waiter;
 		internal int m_Kind;          // 1 next frame, 2 scaled seconds, 3 end of frame, 4 other coroutine, 5 async op, 6 custom

@@ -22,8 +22,6 @@ namespace UnityEngine
 		public static int FrameCount { get { return s_FrameCount; } }
 		// Called each frame before Update (physics overlap checks of the stand-in colliders).
 		public static Action PhysicsStep;
-		public static int ExceptionCount;
-		public static Exception LastException;
 
 		// ---- frame ----
 		public static void Frame()
@@ -53,7 +51,7 @@ namespace UnityEngine
 					MethodInfo m = Msgs(mb).Start;
 					if (m == null) continue;
 					object r = Call(mb, m, null);
-					if (r is IEnumerator && mb.m_OnEnabled) StartRoutine(mb, (IEnumerator)r, null);
+					if (r is IEnumerator && mb.m_OnEnabled) StartRoutine(mb, (IEnumerator)r);
 				}
 				foreach (MonoBehaviour mb in mbs)
 				{
@@ -416,8 +414,6 @@ namespace UnityEngine
 
 		internal static void Report(Exception e)
 		{
-			ExceptionCount++;
-			LastException = e;
 			Debug.LogException(e);
 		}
 
@@ -445,9 +441,9 @@ namespace UnityEngine
 		}
 
 		// ---- coroutines ----
-		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator e, string name)
+		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator e)
 		{
-			var co = new Coroutine { m_Owner = owner, m_Routine = e, m_Root = e, m_MethodName = name };
+			var co = new Coroutine { m_Owner = owner, m_Routine = e, m_Root = e };
 			owner.m_Coroutines.Add(co);
 			s_Routines.Add(co);
 			Step(co);
@@ -647,7 +643,7 @@ namespace UnityEngine
 			var mbs = LiveBehaviours().FindAll(mb => Msgs(mb).OnGUI != null);
 			if (mbs.Count == 0) return;
 			var events = Input.GuiEvents();
-			events.Add(new Event { type = EventType.Repaint, mousePosition = (Vector2)Input.mousePosition });
+			events.Add(new Event { type = EventType.Repaint });
 			foreach (Event e in events)
 			{
 				foreach (EventType t in new[] { EventType.Layout, e.type })

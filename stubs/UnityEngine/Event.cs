@@ -3,8 +3,8 @@ namespace UnityEngine
 {
 	public enum EventType
 	{
-		MouseDown = 0, MouseUp = 1, KeyDown = 4, KeyUp = 5, ScrollWheel = 6,
-		Repaint = 7, Layout = 8, Ignore = 11
+		KeyDown = 4, KeyUp = 5,
+		Repaint = 7, Layout = 8
 	}
 
 	public sealed class Event
@@ -13,7 +13,5 @@ namespace UnityEngine
 
 		public EventType type { get; set; }
 		public KeyCode keyCode { get; set; }
-		public int button { get; set; }
-		public Vector2 mousePosition { get; set; }
 	}
 }

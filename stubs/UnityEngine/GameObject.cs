@@ -9,7 +9,6 @@ namespace UnityEngine
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_ActiveSelf = true;
 		internal int m_Layer;
-		internal string m_Tag = "Untagged";
 		internal bool m_IsAsset;
 		internal bool m_InScene;
 		internal bool m_DontDestroy;
@@ -28,7 +27,6 @@ namespace UnityEngine
 		public Transform transform { get { return (Transform)m_Components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get { return m_Layer; } set { m_Layer = value; } }
-		public string tag { get { return m_Tag; } set { m_Tag = value; } }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
 		{

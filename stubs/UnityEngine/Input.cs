@@ -340,8 +340,6 @@ namespace UnityEngine
 		const int KeyCount = 510;
 		static readonly bool[] s_Pending = new bool[KeyCount], s_Now = new bool[KeyCount], s_Prev = new bool[KeyCount];
 		static readonly Dictionary<string, float> s_PendingAxes = new Dictionary<string, float>(), s_Axes = new Dictionary<string, float>();
-		static Vector3 s_PendingMouse, s_Mouse;
-		static string[] s_Joysticks = new string[0];
 
 		// ---- host ----
 		public static void SetKey(KeyCode key, bool down)
@@ -353,12 +351,6 @@ namespace UnityEngine
 			if (!s_PendingAxes.ContainsKey(name)) s_PendingAxes[name] = 0f;
 		}
 		public static void SetAxis(string name, float value) { s_PendingAxes[name] = value; }
-		public static void SetMouse(Vector3 position, int button, bool down)
-		{
-			s_PendingMouse = position;
-			if (button >= 0 && button <= 6) s_Pending[(int)KeyCode.Mouse0 + button] = down;
-		}
-		public static void SetJoystickNames(string[] names) { s_Joysticks = names ?? new string[0]; }
 
 		internal static void NextFrame()
 		{
@@ -366,29 +358,15 @@ namespace UnityEngine
 			Array.Copy(s_Pending, s_Now, KeyCount);
 			s_Axes.Clear();
 			foreach (var kv in s_PendingAxes) s_Axes[kv.Key] = kv.Value;
-			s_Mouse = s_PendingMouse;
 		}
 
 		// Key events of this frame for OnGUI.
 		internal static List<Event> GuiEvents()
 		{
 			var l = new List<Event>();
-			for (int k = 1; k < KeyCount; k++)
+			for (int k = 1; k < (int)KeyCode.Mouse0; k++)
 			{
-				if (s_Now[k] == s_Prev[k]) continue;
-				var e = new Event { mousePosition = new Vector2(s_Mouse.x, s_Mouse.y) };
-				if (k >= (int)KeyCode.Mouse0 && k <= (int)KeyCode.Mouse6)
-				{
-					e.type = s_Now[k] ? EventType.MouseDown : EventType.MouseUp;
-					e.button = k - (int)KeyCode.Mouse0;
-				}
-				else if (k < (int)KeyCode.Mouse0)
-				{
-					e.type = s_Now[k] ? EventType.KeyDown : EventType.KeyUp;
-					e.keyCode = (KeyCode)k;
-				}
-				else continue;
-				l.Add(e);
+				if (s_Now[k] != s_Prev[k]) l.Add(new Event { type = s_Now[k] ? EventType.KeyDown : EventType.KeyUp, keyCode = (KeyCode)k });
 			}
 			return l;
 		}
@@ -412,10 +390,6 @@ namespace UnityEngine
 		{
 			get { for (int k = 1; k < KeyCount; k++) if (s_Now[k]) return true; return false; }
 		}
-		public static bool anyKeyDown
-		{
-			get { for (int k = 1; k < KeyCount; k++) if (s_Now[k] && !s_Prev[k]) return true; return false; }
-		}
 
 		public static float GetAxis(string axisName)
 		{
@@ -426,9 +400,7 @@ namespace UnityEngine
 			}
 			return v;
 		}
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
-		public static Vector3 mousePosition { get { return s_Mouse; } }
 		// the wheel is the host's "Mouse ScrollWheel" axis when the project defines it
 		public static Vector2 mouseScrollDelta
 		{
@@ -439,8 +411,6 @@ namespace UnityEngine
 			}
 		}
 		public static bool GetMouseButton(int button) { return button >= 0 && button <= 6 && GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return button >= 0 && button <= 6 && GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return button >= 0 && button <= 6 && GetKeyUp(KeyCode.Mouse0 + button); }
-		public static string[] GetJoystickNames() { return (string[])s_Joysticks.Clone(); }
+		public static string[] GetJoystickNames() { return new string[0]; }
 	}
 }

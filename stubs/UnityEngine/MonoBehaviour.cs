@@ -21,7 +21,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return EngineLoop.StartRoutine(this, routine, null);
+			return EngineLoop.StartRoutine(this, routine);
 		}
 		public void StopCoroutine(IEnumerator routine)
 		{

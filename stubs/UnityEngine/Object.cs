@@ -81,7 +81,6 @@ namespace UnityEngine
 			GameObject dst = new GameObject(src.name, src.transform.GetType() == typeof(RectTransform));
 			dst.m_ActiveSelf = src.m_ActiveSelf;
 			dst.m_Layer = src.m_Layer;
-			dst.m_Tag = src.m_Tag;
 			dst.hideFlags = src.hideFlags;
 			map[src] = dst;
 			Transform st = src.transform, dt = dst.transform;

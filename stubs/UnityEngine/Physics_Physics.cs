@@ -6,12 +6,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1 }
-
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 	}
 
@@ -68,7 +65,7 @@ namespace UnityEngine
 			Vector3[] a;
 			float[] h;
 			if (!GetBox(out c, out a, out h)) return false;
-			float tEnter = float.NegativeInfinity, tExit = float.PositiveInfinity, sign = 1f;
+			float tEnter = float.NegativeInfinity, tExit = float.PositiveInfinity;
 			int face = -1;
 			Vector3 o = ray.origin - c, d = ray.direction;
 			for (int i = 0; i < 3; i++)
@@ -81,14 +78,13 @@ namespace UnityEngine
 				}
 				float t1 = (-h[i] - oi) / di, t2 = (h[i] - oi) / di;
 				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-				if (t1 > tEnter) { tEnter = t1; face = i; sign = di > 0f ? -1f : 1f; }
+				if (t1 > tEnter) { tEnter = t1; face = i; }
 				if (t2 < tExit) tExit = t2;
 			}
 			if (face < 0 || tEnter > tExit || tEnter < 0f || tEnter > maxDistance) return false;
 			float tmin = tEnter;
 			hitInfo.distance = tmin;
 			hitInfo.point = ray.origin + d * tmin;
-			hitInfo.normal = a[face] * sign;
 			return true;
 		}
 	}
@@ -128,45 +124,22 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
-		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-		public static bool queriesHitTriggers { get; set; } = true;
-
-		static bool Hits(Collider c, int layerMask, QueryTriggerInteraction q)
+		// the nearest hit on the line (triggers too)
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
 		{
-			if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) return false;
-			if (c.isTrigger && (q == QueryTriggerInteraction.Ignore || (q == QueryTriggerInteraction.UseGlobal && !queriesHitTriggers))) return false;
-			return true;
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
-		{
-			var l = new List<RaycastHit>();
+			Ray ray = new Ray(start, end - start);
+			hitInfo = new RaycastHit();
+			bool any = false;
 			foreach (Collider c in EngineLoop.AllComponents<Collider>())
 			{
 				RaycastHit h;
-				if (Hits(c, layerMask, queryTriggerInteraction) && c.Raycast(ray, out h, maxDistance)) l.Add(h);
-			}
-			return l.ToArray();
-		}
-
-		// the nearest hit
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
-		{
-			hitInfo = new RaycastHit();
-			bool any = false;
-			foreach (RaycastHit h in RaycastAll(ray, maxDistance, layerMask, queryTriggerInteraction))
-			{
-				if (!any || h.distance < hitInfo.distance) hitInfo = h;
-				any = true;
+				if (c.Live && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out h, (end - start).magnitude) && (!any || h.distance < hitInfo.distance))
+				{
+					hitInfo = h;
+					any = true;
+				}
 			}
 			return any;
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
-		{
-			return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask, QueryTriggerInteraction.UseGlobal);
 		}
 
 		// ---- contacts (EngineLoop.PhysicsStep, every frame before Update) ----

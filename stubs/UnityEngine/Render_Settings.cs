@@ -14,15 +14,12 @@ namespace UnityEngine
 		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
 		public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static float fogDensity { get; set; } = 0.01f;
-		public static float fogEndDistance { get; set; } = 300f;
-		public static Color ambientLight { get; set; } = new Color(0.212f, 0.227f, 0.259f, 1f);
 		public static float ambientIntensity { get; set; } = 1f;
 		public static Material skybox { get; set; }
 		public static Cubemap customReflection { get; set; }
 		public static DefaultReflectionMode defaultReflectionMode { get; set; } = DefaultReflectionMode.Skybox;
 		public static int defaultReflectionResolution { get; set; } = 128;
 		public static float reflectionIntensity { get; set; } = 1f;
-		public static int reflectionBounces { get; set; } = 1;
 	}
 
 	public static class DynamicGI
@@ -34,8 +31,7 @@ namespace UnityEngine
 	public static class GL
 	{
 		// clears the active render texture (the screen shows nothing)
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { Clear(clearDepth, clearColor, backgroundColor, 1f); }
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth)
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
 		{
 			RenderTexture rt = RenderTexture.active;
 			if (clearColor && rt != null) rt.Fill(backgroundColor);
@@ -62,7 +58,6 @@ namespace UnityEngine
 	public static class Gizmos
 	{
 		public static Color color { get; set; } = Color.white;
-		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 

@@ -32,7 +32,5 @@ namespace UnityEngine
 		}
 		public static int frameCount { get { return s_Frame; } }
 		public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 	}
 }

@@ -52,7 +52,6 @@ namespace XInputDotNetPure
 	public static class GamePad
 	{
 		static GamePadState[] mPads = NewPads();
-		static float[,] mVibration = new float[4, 2];
 
 		static GamePadState[] NewPads()
 		{
@@ -76,12 +75,6 @@ namespace XInputDotNetPure
 		public static GamePadState GetState(PlayerIndex i)
 		{
 			return mPads[(int)i];
-		}
-
-		public static void SetVibration(PlayerIndex i, float l, float r)
-		{
-			mVibration[(int)i, 0] = l;
-			mVibration[(int)i, 1] = r;
 		}
 
 		// Host: n is the PlayerIndex number (0-3).
@@ -116,19 +109,6 @@ namespace XInputDotNetPure
 				case "Left": mPads[n].DPad.Left = s; break;
 				case "Right": mPads[n].DPad.Right = s; break;
 				default: throw new System.ArgumentException("unknown pad button " + button);
-			}
-		}
-
-		public static void SetStick(int n, bool right, float x, float y)
-		{
-			GamePadThumbSticks.StickValue v = new GamePadThumbSticks.StickValue { X = x, Y = y };
-			if (right)
-			{
-				mPads[n].ThumbSticks.Right = v;
-			}
-			else
-			{
-				mPads[n].ThumbSticks.Left = v;
 			}
 		}
 
