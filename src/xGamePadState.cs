@@ -55,14 +55,14 @@ public struct xGamePadState
 		return !IsOn(Now, key) && IsOn(Old, key);
 	}
 
-	//十字キー (右・上が +)
+	//十字キー (右・下が +: ゲームは y < 0 を上とみる)
 	public Vector2 GetPad()
 	{
 		Vector2 v = Vector2.zero;
 		if (Now.DPad.Right == ButtonState.Pressed) { v.x += 1f; }
 		if (Now.DPad.Left == ButtonState.Pressed) { v.x -= 1f; }
-		if (Now.DPad.Up == ButtonState.Pressed) { v.y += 1f; }
-		if (Now.DPad.Down == ButtonState.Pressed) { v.y -= 1f; }
+		if (Now.DPad.Up == ButtonState.Pressed) { v.y -= 1f; }
+		if (Now.DPad.Down == ButtonState.Pressed) { v.y += 1f; }
 		return v;
 	}
 

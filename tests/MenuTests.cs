@@ -54,6 +54,22 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void PadDPadMovesCursorsAsTheArrowsDo()
+	{
+		Game g = new Game();
+		// the pad is counted at the next pad check (every 5 s)
+		string s = g.Run(Menu + "pad 0\nwait 300\npad 0 Right\nwait 30\npad 0 Down\nwait 30\npad 0 Up\nwait 30\npress LeftArrow\nwait 30\n" + KeyConfig + "pad 0 Up 10\nfield Cross1 Top.alpha\nfield Cross1 Btm.alpha");
+		Assert.Equal(new[] { "ストーリー", "バトル", "フリーラン", "バトル" }, Seq(s, "mMenuMode/ModeLabel").Take(4));
+		// key config lights the D-pad's top arrow
+		Assert.Contains("Cross1.Top.alpha = 1", s);
+		Assert.Contains("Cross1.Btm.alpha = 0", s);
+		// free run's train select: up goes to the next row, as UpArrow does
+		s = g.Run(Menu + "pad 0\nwait 300\npress RightArrow\nwait 5\npress RightArrow\nwait 5\npress Return\nwait 60\npress Return\nwait 300\npad 0 Up\nwait 30\nscreen");
+		Assert.Equal(new[] { "PLAYER:H2000 Color:1", "PLAYER:TQ8500 Color:1" }, Seq(s, "mPlayMsg/SelectTrainList0"));
+		Assert.DoesNotContain("Exception", g.Err);
+	}
+
+	[Fact]
 	public void OptionsSaveAndReadBackAndCloseKeepsFile()
 	{
 		Game g = new Game();
