@@ -22,7 +22,6 @@ public class TrainOrgInfo : MonoBehaviour
 
 	/// <summary>
 	/// Reads the table: a tag line, then the data lines that belong to it (TAB-separated).
-	/// A train without a table of its own runs on H2000's.
 	/// </summary>
 	public bool LoadTbl(string name)
 	{
@@ -31,11 +30,7 @@ public class TrainOrgInfo : MonoBehaviour
 		if (text == null)
 		{
 			Debug.LogError(name + " TrainTbl Null!!");
-			text = SingletonMonoBehaviour<cGameMgr>.Instance.Loader.LoadString("train", "H2000");
-			if (text == null)
-			{
-				return false;
-			}
+			return false;
 		}
 		string[] line = SingletonMonoBehaviour<cGameMgr>.Instance.ReadTblLine(text);
 		if (pNotch_Info == null)

@@ -1,20 +1,21 @@
 using UnityEngine;
 using static GameScene;
 
-// The train models: bundle "mdl/<name>" holding the view <name>, for the trains that ship.
+// The train models: bundle "mdl/<name>" holding the view <name>, for every train the game names.
 public static partial class Views
 {
 	static void Trains()
 	{
-		foreach (string org in new string[] { "H2000", "E233", "Deki" })
+		for (Define.eOrg o = 0; o < Define.eOrg.MAX; o++)
 		{
+			string org = o.ToString();
 			Mdl(View<TrainOrg>(org));
 			Mdl(View<TrainBody>(org + "_Body"));
 			TrainBodyData mdl = org == "Deki" ? Deki() : View<TrainBodyData>(org + "_Mdl");
 			Mdl(mdl);
 			if (org != "Deki")
 			{
-				mdl.AssetNameList.Add("tex_" + org.ToLower());	// its body colour textures
+				mdl.AssetNameList.Add(org == "E233" ? "tex_e233" : "tex_h2000");	// its body colour textures (the others share H2000's blanks)
 				Mdl(WireArray(View<PantaData>(org + "_Panta"), "PantaPos", 1));
 			}
 		}
