@@ -76,6 +76,10 @@ public class RaceTests
 		Assert.Equal("0", Values(o[1], "WinTrain")[0]);
 		AtMenu(o[1]);
 		Assert.Equal(2, Directory.GetFiles(g.File("Record"), "stage*.rec").Length);
+
+		// replay: cleared story 0's train select takes E233 (opened at its goal), then the CPU's H2000, and its comic starts
+		string c = g.Run(Menu + "press Return\nwait 60\npress Return\nwait 300\npress Return\nwait 100\npress Return\nwait 300\n");
+		Assert.Contains("MsgLabel: Morning run on the harbour line. Keep to the timetable.", c);
 	}
 
 	[Fact]
