@@ -12,6 +12,10 @@ public static partial class Views
 			Mdl(View<TrainOrg>(org));
 			Mdl(View<TrainBody>(org + "_Body"));
 			TrainBodyData mdl = org == "Deki" ? Deki() : View<TrainBodyData>(org + "_Mdl");
+			if (org == "Mu2000")
+			{
+				Wire(mdl, "FrontDoorT");	// the front door the door scripts open
+			}
 			Mdl(mdl);
 			if (org != "Deki")
 			{

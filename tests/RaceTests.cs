@@ -219,4 +219,27 @@ public class RaceTests
 		Assert.Equal(new string[] { "False", "True" }, Values(o, "UseGNDrive"));
 		Assert.True(o.IndexOf("MsgLabel: Particle drive, engage!") < o.IndexOf("MsgLabel: Full power mode!"));
 	}
+
+	[Fact]
+	public void H4050SpecialMoveStartsTheGasTurbineThenTheTurbo()
+	{
+		Game g = new Game();
+		string h4050 = Menu + "set InfoMsgMgr Org H4050\nbutton InfoMsgMgr 車両追加\n";
+		string power = "field GameMgr mTrainOrg[0].mBtlTrain.m_GasTarbinPower\nfield GameMgr mTrainOrg[1].mBtlTrain.m_GasTarbinPower\n";
+		// free run: Space plays the turbine scene (trains held, the turbine shown), then the turbine runs; Return then gives the turbo
+		string o = g.Run(h4050 + FreeRun.Substring(Menu.Length) + "press RightArrow\nwait 15\npress RightArrow\nwait 15\npress RightArrow\nwait 15\npress Return\nwait 600\n"
+			+ Go + "wait 300\npress Space\nwait 10\nfield GameMgr TrainUpdate\nfield ScriptEngine mTarbine.gameObject.activeSelf\nwait 300\nfield GameMgr TrainUpdate\n"
+			+ power + "press Return\nwait 100\n" + power);
+		Assert.Contains("SelectTrainList0: PLAYER:H4050 Color:1", o);
+		Assert.Equal(new string[] { "False", "True" }, Values(o, "TrainUpdate"));
+		Assert.Contains("mTarbine.gameObject.activeSelf = True", o);
+		Assert.Equal(new string[] { "1.2", "1.2360001" }, Values(o, "mTrainOrg[0].mBtlTrain.m_GasTarbinPower"));
+		Assert.InRange(o.IndexOf("MsgLabel: Gas turbine, start!"), 0, o.IndexOf("MsgLabel: Turbine boost!"));
+		// battle, H4050 as player 2: KeypadPlus and KeypadEnter act on its train and its message window only
+		o = g.Run(h4050 + "press RightArrow\nwait 5\npress Return\nwait 60\npress Return\nwait 300\npress Return\nwait 30\npress Keypad5\nwait 30\npress Keypad4\nwait 20\n"
+			+ "press Joystick2Button0\nwait 600\n" + Go + "hold Joystick2Button0\nwait 300\npress KeypadPlus\nwait 300\n" + power + "press KeypadEnter\nwait 100\n" + power);
+		Assert.Equal(new string[] { "1", "1" }, Values(o, "mTrainOrg[0].mBtlTrain.m_GasTarbinPower"));
+		Assert.Equal(new string[] { "1.2", "1.2360001" }, Values(o, "mTrainOrg[1].mBtlTrain.m_GasTarbinPower"));
+		Assert.InRange(o.IndexOf("MsgWnd2P/WndTree/MsgLabel: Gas turbine, start!"), 0, o.IndexOf("MsgWnd2P/WndTree/MsgLabel: Turbine boost!"));
+	}
 }
