@@ -137,7 +137,11 @@ public class RaceTests
 	public void FreeRunGoalShowsRecordAndWritesRecordFile()
 	{
 		Game g = new Game();
-		string o = g.Run(FreeRun + "press Return\nwait 600\n" + Go + "wait 7000\n" + Close);
+		// H8200, usable from the start, five trains to the right of H2000: its own table and model
+		string o = g.Run(FreeRun + string.Concat(Enumerable.Repeat("press RightArrow\nwait 20\n", 5)) + "press Return\nwait 600\n"
+			+ "field GameMgr mTrainOrg[0].BodyList[0].mTrainBodyData.name\n" + Go + "wait 7000\n" + Close);
+		Assert.Contains("SelectTrainList0: PLAYER:H8200 Color:1", o);
+		Assert.Equal("H8200_Mdl(Clone)", Values(o, "mTrainBodyData.name")[0]);
 		Assert.Matches(@"RecordWnd/TimeLabel: 0[12]:\d\d\.\d{3}", o);
 		Assert.Contains("RecordWnd/StarLabel: 0", o);
 		Assert.Contains("RecordWnd/CloseBtn/BtnLabel: 閉じる", o);
