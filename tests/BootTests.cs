@@ -53,4 +53,21 @@ public class BootTests
 		Assert.Contains("mLED/LEDLabel0: ストーリー", o);
 		Assert.DoesNotContain("Exception", g.Err);
 	}
+
+	// With the option "random opening trains" on, each start picks ten trains at random: every pick
+	// loads, the attract train runs and a key opens the menu.
+	[Fact]
+	public void RandomOpeningTrainsReachTheTitle()
+	{
+		Game g = new Game();
+		Assert.Contains("OPTrainBtn/BtnLabel: ランダム", g.Run(ToMenu + "\npress LeftArrow\nwait 30\npress LeftArrow\nwait 30\npress Return\nwait 60\npress RightArrow\nwait 30\nclick OPTrainBtn\nwait 30\nclick SaveBtn\nwait 30"));
+		for (int i = 0; i < 3; i++)
+		{
+			string o = g.Run("wait 400\nfield GameMgr SelTrain\n" + Pos + "wait 60\n" + Pos + ToMenu);
+			float[] z = Z(o);
+			Assert.True(z[1] > z[0] + 10, o);
+			Assert.Contains("mLED/LEDLabel0: ストーリー", o);
+			Assert.DoesNotContain("Exception", g.Err);
+		}
+	}
 }

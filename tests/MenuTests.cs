@@ -83,7 +83,7 @@ public class MenuTests
 		Assert.Equal(new[] { "OFF", "ON" }, Seq(s, "FullScreenBtn/BtnLabel"));
 		byte[] opt = File.ReadAllBytes(g.File("Option.dat"));
 		Assert.Equal(93, opt.Length);
-		// language, flags (light effect, rain, reflection, KQ/Tokyo/GN sound off; random OP trains, LiveSplit on), BGM/SE/rain/talk/clash/turbine %,
+		// language, flags (light effect, rain, reflection, KQ/Tokyo/GN sound off; LiveSplit on), BGM/SE/rain/talk/clash/turbine %,
 		// reflection size, draw, meter, smoke, KQ %, menu BGM, vsync, furigana
 		Assert.Equal(new[] { 1, 0x800, 100, 0, 75, 50, 50, 25, 3, 3, 1, 1, 0, 1 }, new[] { 24, 32, 36, 40, 44, 48, 52, 56, 60, 64, 68, 72, 76, 80 }.Select(i => BitConverter.ToInt32(opt, i)));
 		Assert.Equal(new byte[] { 0, 0, 0, 0, 0 }, opt[88..93]);
