@@ -411,6 +411,15 @@ namespace UnityEngine
 			}
 		}
 		public static bool GetMouseButton(int button) { return button >= 0 && button <= 6 && GetKey(KeyCode.Mouse0 + button); }
-		public static string[] GetJoystickNames() { return new string[0]; }
+		// Unity lists each connected XInput pad as a joystick.
+		public static string[] GetJoystickNames()
+		{
+			List<string> names = new List<string>();
+			for (int i = 0; i < 4; i++)
+			{
+				if (XInputDotNetPure.GamePad.GetState((XInputDotNetPure.PlayerIndex)i).IsConnected) names.Add("Controller " + (i + 1));
+			}
+			return names.ToArray();
+		}
 	}
 }
