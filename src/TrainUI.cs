@@ -686,6 +686,9 @@ public class TrainUI : ClassBase {
 
 		UpdateUD(t);
 
+		if( mUVFire.gameObject.activeInHierarchy ){
+			mUVFire.CallUpdate(t);
+		}
 		UIPosUpdate(t);
 		UpdateTrainIcon();
 

@@ -246,4 +246,33 @@ public class RaceTests
 		Assert.Equal(new string[] { "1.2", "1.2360001" }, Values(o, "mTrainOrg[1].mBtlTrain.m_GasTarbinPower"));
 		Assert.InRange(o.IndexOf("MsgWnd2P/WndTree/MsgLabel: Gas turbine, start!"), 0, o.IndexOf("MsgWnd2P/WndTree/MsgLabel: Turbine boost!"));
 	}
+
+	[Fact]
+	public void Arban21000ROverheatsBlowsOutCoolsAndBreaksItsLimitAgain()
+	{
+		Game g = new Game();
+		string arban = Menu + "set InfoMsgMgr Org Arban21000R\nbutton InfoMsgMgr 車両追加\n";
+		string gauge = "field GameMgr TrainUI.mUVFire.OverSprite.fillAmount\nfield GameMgr TrainUI.mUVFire.BombCnt\nfield GameMgr TrainUI.mUVFire.IsCooling\n"
+			+ "field GameMgr TrainUI.mUVFire.RB26Cnt\nfield GameMgr mTrainOrg[0].mBtlTrain.m_IsGasTarbin\n";
+		// free run: the limit break runs above the normal top speed, the gauge fills, blows out (21002), cools down, then Space breaks the limit again (21003)
+		string o = g.Run(arban + FreeRun.Substring(Menu.Length) + "press UpArrow\nwait 20\npress UpArrow\nwait 20\npress LeftArrow\nwait 20\npress LeftArrow\nwait 20\npress Return\nwait 600\n"
+			+ Go + "wait 300\npress Space\nwait 300\n" + gauge + "wait 300\n" + gauge + "wait 600\n" + gauge + "press Space\nwait 60\n" + gauge);
+		Assert.Contains("SelectTrainList0: PLAYER:Arban21000R Color:1", o);
+		string[] fill = Values(o, "fillAmount");
+		Assert.InRange(Num(fill[0]), 0.1f, 0.9f);
+		Assert.InRange(Num(fill[1]), 0.1f, 0.99f);
+		Assert.Equal("0", fill[2]);
+		Assert.Equal(new string[] { "0", "1", "1", "1" }, Values(o, "BombCnt"));
+		Assert.Equal(new string[] { "False", "True", "False", "False" }, Values(o, "IsCooling"));
+		Assert.Equal(new string[] { "1", "1", "1", "2" }, Values(o, "RB26Cnt"));
+		Assert.Equal(new string[] { "True", "False", "False", "True" }, Values(o, "m_IsGasTarbin"));
+		Assert.InRange(o.IndexOf("MsgWnd(Clone)/WndTree/MsgLabel: Limit break!"), 0, o.IndexOf("MsgWnd(Clone)/WndTree/MsgLabel: Overheat! Blowout!"));
+		// battle, Arban21000R as player 2: its blowout (46037) shows in player 2's window
+		o = g.Run(arban + "press RightArrow\nwait 5\npress Return\nwait 60\npress Return\nwait 300\npress Return\nwait 30\npress Keypad8\nwait 20\n"
+			+ "press Keypad6\nwait 20\npress Keypad6\nwait 20\npress Keypad6\nwait 20\npress Joystick2Button0\nwait 600\n" + Go + "hold Joystick2Button0\nwait 300\npress KeypadPlus\nwait 900\n"
+			+ "field GameMgr TrainUI2P.mUVFire.BombCnt\nfield GameMgr TrainUI.mUVFire.BombCnt\nscreen");
+		Assert.Contains("MsgWnd2P/WndTree/MsgLabel: Overheat! Blowout!", o);
+		Assert.DoesNotContain("MsgWnd(Clone)/WndTree/MsgLabel: Overheat", o);
+		Assert.Equal(new string[] { "1", "0" }, Values(o, "mUVFire.BombCnt"));
+	}
 }
