@@ -22,7 +22,6 @@ public class MusicSelWnd : MonoBehaviour
 					dirs.Add(drives[i].RootDirectory.FullName);
 				}
 			}
-			dirs.RemoveAll(d => !Directory.Exists(d));
 			if(dirs.Count == 0)
 			{
 				return false;
