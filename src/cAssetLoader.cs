@@ -19,6 +19,9 @@ public class cAssetLoader : MonoBehaviour
 	//開いているバンドル
 	Dictionary<string, AssetBundle> mAssetList = new Dictionary<string, AssetBundle>();
 
+	//場所ごとに最後に開いたバンドル
+	Dictionary<string, AssetBundle> mOpenList = new Dictionary<string, AssetBundle>();
+
 	public void AddDataDir(string dir)
 	{
 		if (mDataDir.IndexOf(dir) >= 0) { return; }
@@ -51,10 +54,21 @@ public class cAssetLoader : MonoBehaviour
 
 	AssetBundle OpenBundle(string name)
 	{
-		AssetBundle ab = AssetBundle.LoadFromFile(BundlePath(name));
+		string path = BundlePath(name);
+		//一覧から外して渡したバンドルがまだ開いていれば、持ち主が読んだアセットは残して閉じる (同じバンドルは二つ開けない)
+		AssetBundle ab;
+		if (mOpenList.TryGetValue(path, out ab) && ab != null && !mAssetList.ContainsValue(ab))
+		{
+			ab.Unload(false);
+		}
+		ab = AssetBundle.LoadFromFile(path);
 		if (ab == null)
 		{
 			Debug.LogWarning("AssetBundle not found: " + name);
+		}
+		else
+		{
+			mOpenList[path] = ab;
 		}
 		return ab;
 	}

@@ -34,8 +34,14 @@ public class BootTests
 		Assert.Equal(268, new FileInfo(g.File("Keyconfig.dat")).Length);
 		byte[] option = File.ReadAllBytes(g.File("Option.dat"));
 
-		// the second start reads the files back and leaves them as they were
-		Assert.Contains("mLED/LEDLabel0: ストーリー", g.Run(ToMenu));
+		// the second start reads the files back and leaves them as they were; after the menu's
+		// "to title" and a key the menu opens again with its music
+		string again = g.Run(ToMenu + "\npress Escape\nwait 30\npress LeftArrow\nwait 30\npress Return\nwait 400\npress Space\nwait 300\n"
+			+ "field MenuScene(Clone) MenuBGMPlayer.Loop_Player.clip\nfield MenuScene(Clone) MenuBGMPlayer.Loop_Player.isPlaying");
+		Assert.Contains("mLED/LEDLabel0: ストーリー", again);
+		Assert.Contains("PRESS ANY KEY", again);
+		Assert.Contains("Loop_Player.clip = menu_bgm0\nMenuScene(Clone).MenuBGMPlayer.Loop_Player.isPlaying = True", again);
+		Assert.DoesNotContain("AssetBundle", g.Err);
 		Assert.Equal(option, File.ReadAllBytes(g.File("Option.dat")));
 		Assert.DoesNotContain("Exception", g.Err);
 	}
