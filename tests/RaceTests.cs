@@ -207,6 +207,19 @@ public class RaceTests
 		AtMenu(o);
 	}
 
+	// Space on JR223 sounds its horn (SoundMgr.JR223Hone from the bundle hone) on the front car
+	[Fact]
+	public void Jr223SpaceSoundsItsHorn()
+	{
+		Game g = new Game();
+		string body = "field GameMgr mTrainOrg[0].BodyList[0].mTrainBodyData.mBodyAudio.isPlaying\n";
+		string o = g.Run(Menu + "set InfoMsgMgr Org JR223\nbutton InfoMsgMgr 車両追加\n" + FreeRun.Substring(Menu.Length) + "press UpArrow\nwait 20\npress UpArrow\nwait 20\npress Return\nwait 600\n"
+			+ Go + "wait 300\n" + body + "press Space\nwait 2\n" + body + "field GameMgr SoundMgr.JR223Hone\n");
+		Assert.Contains("SelectTrainList0: PLAYER:JR223 Color:1", o);
+		Assert.Equal(new string[] { "False", "True" }, Values(o, "isPlaying"));
+		Assert.Equal("jr223", Values(o, "JR223Hone")[0]);
+	}
+
 	[Fact]
 	public void DekiSpecialMovesStartTheirScripts()
 	{
