@@ -200,11 +200,14 @@ public class CPURoot : MonoBehaviour
 					{
 						cnt &= 0xFFFFFFFFFFFFFFEFuL;
 						cnt |= 0x200000u;
-						// More than 150 past the far limit, the minimum speed comes from param[4],
-						// and it is raised to 60 km/h when below that.
+						// More than 150 past the far limit, the minimum speed comes from param[4]
+						// when present, and it is raised to 60 km/h when below that.
 						if (train_len - 150f > org_length + max_len)
 						{
-							min_spd = mCPUTrain.mBtlTrain.m_CPUProc.param[4];
+							if (mCPUTrain.mBtlTrain.m_CPUProc.param.Length > 4)
+							{
+								min_spd = mCPUTrain.mBtlTrain.m_CPUProc.param[4];
+							}
 							if (!(min_spd < 60f))
 							{
 								return;
