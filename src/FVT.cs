@@ -354,9 +354,10 @@ public class FVT : MonoBehaviour
 		FaceTex.uvRect = uv_rect;
         FaceTex.MakePixelPerfect();
 		
-		// Pixel size is face size times UV width less UV offset.
-		FaceTex.width = ((int)(FaceSize.x*(uv_rect.width-uv_rect.x)));
-		FaceTex.height = ((int)(FaceSize.y*(uv_rect.height-uv_rect.y)));
+		// Pixel size is texture size times UV width.
+		Texture tex = FaceTex.mainTexture;
+		FaceTex.width = ((int)((tex != null ? tex.width : 1f)*uv_rect.width));
+		FaceTex.height = ((int)((tex != null ? tex.height : 1f)*uv_rect.height));
 		
 
 	}
