@@ -127,6 +127,7 @@ public class FVT_Mgr : ClassBase
                 // The sprites are destroyed here because the list drops them right after;
                 // FVTSprite's finalizer also destroys any sprite still set.
                 DestroyImmediate(FaceSprite[i].SP);
+                FaceSprite[i].SP = null;
                 FaceSprite[i] = null;
             }
         }
