@@ -100,6 +100,7 @@ public class Koma : MonoBehaviour
 
             if (IsTexCopy)
             {
+                Destroy(Tex.mainTexture);
                 Tex.mainTexture = null;
             }
 
@@ -117,6 +118,7 @@ public class Koma : MonoBehaviour
     {
         if (Tex.mainTexture != null)
         {
+            if (IsTexCopy) Destroy(Tex.mainTexture);
             Tex.mainTexture = null;
             IsTexCopy = false;
         }
@@ -154,6 +156,8 @@ public class Koma : MonoBehaviour
         Scale_y.Set(1);
         UpdateScale();
 
+        if (IsTexCopy) Destroy(Tex.mainTexture);
+        IsTexCopy = false;
         Tex.mainTexture = tex;
         Tex.MakePixelPerfect();
 
