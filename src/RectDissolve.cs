@@ -40,7 +40,7 @@ public class RectDissolve : MonoBehaviour
 
 		// Bounds are captured once; moving the box later changes only position and rotation, not
 		// the stored extents.
-		bounds = box.bounds;
+		bounds = new Bounds(box.center,box.size);
 
 		for(int i=0;i<mMeshList.Length;i++)
 		{
@@ -66,8 +66,8 @@ public class RectDissolve : MonoBehaviour
 	void Update()
 	{
 		// ボックスコライダーの大きさを求める
-		boundMin = Vector3.Scale(bounds.min,box.transform.localScale);
-		boundMax = Vector3.Scale(bounds.max,box.transform.localScale);
+		boundMin = Vector3.Scale(bounds.min,box.transform.lossyScale);
+		boundMax = Vector3.Scale(bounds.max,box.transform.lossyScale);
 
 		// ボックスコライダーの姿勢変換
 		Matrix4x4 inverse_matrix = Matrix4x4.TRS(box.transform.position,box.transform.rotation,Vector3.one).inverse;
