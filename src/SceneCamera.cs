@@ -134,8 +134,11 @@ public class SceneCamera : MonoBehaviour {
         } else {
             NoMaskTx.gameObject.SetActive(true);
             NoMaskTx.texture = RenderTx;
+            UseMaskTx.texture = null;
             MaskImg.gameObject.SetActive(false);
         } 
+
+        SetImageColor();
     }
 
     public void SetSkyBox(Skybox sky_box) {
