@@ -598,7 +598,7 @@ public class SceneMgr : ClassBase {
 	}
 	public void ReleaseTQ5000Prefab() {
 		if ( TQ5000FlagmentPrefab != null ) {
-			Object.DestroyImmediate(TQ5000FlagmentPrefab);
+			Object.DestroyImmediate(TQ5000FlagmentPrefab.gameObject);
 			TQ5000FlagmentPrefab = null;
 		}
 	}
