@@ -887,6 +887,8 @@ public class ScriptEngine : ClassBase {
 					if (to != null) {
 						SleepBackup.Add (to.mBtlTrain.ChkFlg (16384));
 						to.Sleep (true);
+					} else {
+						SleepBackup.Add (false);
 					}
 				}
 				SingletonMonoBehaviour<cGameMgr>.Instance.TrainUpdate = false;
@@ -957,15 +959,15 @@ public class ScriptEngine : ClassBase {
 						// Turbine strength grows by 0.15 for each use, so a count of 2 gives 1.3.
 						uv_org.TarbinStart (1.0f + SingletonMonoBehaviour<cGameMgr>.Instance.pTrainUI(uv_org.TrainNo).mUVFire.RB26Cnt * 0.15f);
 						uv_org.mBtlTrain.SetFlg (0x008000, true);
-					}
 						SingletonMonoBehaviour<cGameMgr>.Instance.pTrainUI(uv_org.TrainNo).mTrainSound.UV_Play ();
+					}
 				} else {
 					if (SingletonMonoBehaviour<cGameMgr>.Instance.pTrainUI(uv_org.TrainNo) != null) {
 						uv_org.TarbinEnd ();
 						uv_org.mBtlTrain.SetFlg (0x008000, false);
 						SingletonMonoBehaviour<cGameMgr>.Instance.pTrainUI (uv_org.TrainNo).mUVFire.ResetUV ();
+						SingletonMonoBehaviour<cGameMgr>.Instance.pTrainUI(uv_org.TrainNo).mTrainSound.UV_Stop ();
 					}
-				SingletonMonoBehaviour<cGameMgr>.Instance.pTrainUI(uv_org.TrainNo).mTrainSound.UV_Stop ();
 				}
 			}
 			Inq (sc_line);
@@ -1912,7 +1914,7 @@ public class ScriptEngine : ClassBase {
 					GotoLabel (sc_line, ((int)sc.cmd_param [2]).ToString ());
 					return false;
 				}
-			} else if (sc.cmd_param [1] > 0) {
+			} else if (sc.cmd_param [0] > 0) {
 				if (SingletonMonoBehaviour<cGameMgr>.Instance.mControll.mPadAxis [0].Digital.x > 0
 					|| SingletonMonoBehaviour<cGameMgr>.Instance.mControll.mPadAxis [0].Left.x > 0
 					|| SingletonMonoBehaviour<cGameMgr>.Instance.mControll.mPadAxis [0].Right.x > 0
