@@ -42,10 +42,10 @@ public class TQ5000Flagment : MonoBehaviour {
                     {
                         ParticleList[i].Play();
                     }
-                }
 
-                // Runs for null particle entries too, using the default module left by Awake.
-                em[i].enabled = true;
+                    // Skips null particle entries, whose module Awake leaves at its default.
+                    em[i].enabled = true;
+                }
             }
         }
     }
@@ -59,7 +59,10 @@ public class TQ5000Flagment : MonoBehaviour {
         {
             for (int i = 0; i < ParticleList.Length; i++)
             {               
-                em[i].enabled = false;
+                if (ParticleList[i] != null)
+                {
+                    em[i].enabled = false;
+                }
             }
         }
     }
