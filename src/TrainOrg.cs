@@ -1145,9 +1145,6 @@ public class TrainOrg : ClassBase
         {
             this.BTrack_Suspention.UpDate(update_speed);
         }
-        // The brake frame is snapshotted before the body updates so UpdateInit's end-of-frame
-        // comparison can tell whether Breake ran during this frame.
-        this.mBtlTrain.m_OldBreake_Frame = this.mBtlTrain.m_Breake_Frame;
         this.UpdateInit(update_speed);
         this.SpeedUpdate(update_speed);
         this.mBtlTrain.UpDateBtlParam(update_speed);
@@ -1534,9 +1531,9 @@ public class TrainOrg : ClassBase
             this.mBtlTrain.SetFlg(1048576UL, false);
         }
         // If no brake was applied this frame, m_Breake_Frame stayed the same as the copy made at
-        // the start of StartUpdate, so it resets. Breake then starts again in its first-stage
-        // strength.
-        if (this.mBtlTrain.m_Breake_Frame == this.mBtlTrain.m_OldBreake_Frame)
+        // the end of the last StartUpdate, so it resets. Breake then starts again in its first-stage
+        // strength. Only the frame's first step checks, as the key brake is applied once a frame.
+        if (cGameMgr.Instance.RateCnt == 0 && this.mBtlTrain.m_Breake_Frame == this.mBtlTrain.m_OldBreake_Frame)
         {
             this.mBtlTrain.m_Breake_Frame = 0f;
         }

@@ -91,9 +91,9 @@ public class RaceTests
 		string roll = "wait 30\nfield GameMgr mTrainOrg[0].BodyList[1].transform.eulerAngles\n";
 		string colour = "press Joystick1Button5\nwait 30\npress Joystick1Button4\nwait 30\npress Joystick1Button4\nwait 30\npress Joystick1Button5\nwait 30\npress Joystick1Button5\nwait 30\n";
 		string o = g.Run(FreeRun + colour + "press Return\nwait 600\n" + speed + "hold Joystick1Button1\nwait 30\n" + speed
-			+ "release Joystick1Button1\n" + Go + "wait 600\n" + speed + "release Joystick1Button0\nhold Joystick1Button1\nwait 60\n" + speed
+			+ "release Joystick1Button1\n" + Go + "wait 600\n" + speed + "release Joystick1Button0\nhold Joystick1Button1\nwait 60\n" + speed + "field GameMgr mTrainOrg[0].mBtlTrain.m_Breake_Frame\n"
 			+ "release Joystick1Button1\nhold Joystick1Button3\nwait 30\n" + speed + "release Joystick1Button3\n"
-			+ Go + "wait 300\n" + rail + "hold Joystick1Button5\nwait 30\nrelease Joystick1Button5\nwait 60\n" + rail
+			+ Go + "wait 360\n" + rail + "hold Joystick1Button5\nwait 30\nrelease Joystick1Button5\nwait 60\n" + rail
 			+ "hold Joystick1Button4\nwait 30\nrelease Joystick1Button4\nwait 60\n" + rail
 			+ "press LeftArrow\n" + roll + "press LeftArrow\n" + roll + "press RightArrow\nwait 10\npress RightArrow\n" + roll + "screen");
 		string[] km = Values(o, "TrainUI.km");
@@ -105,6 +105,8 @@ public class RaceTests
 		Assert.Equal(new string[] { "0", "0" }, km.Take(2));
 		Assert.True(Num(km[2]) > 50 && Num(notch[2]) > 0);
 		Assert.True(Num(km[3]) < Num(km[2]) && notch[3] == "0");
+		// held a second, the brake has passed its first half second and runs at its second-stage rate
+		Assert.True(Num(Values(o, "m_Breake_Frame")[0]) > 0.5f);
 		Assert.True(Num(km[4]) < Num(km[3]));
 		Assert.Contains("SceneUITree/StationName/ImageTree/NameLabel: 港町", o);
 		Assert.Matches(@"TimeTree/TimeLabel: 00:[1-3]\d\.\d{3}", o);
