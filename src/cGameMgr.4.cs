@@ -1113,8 +1113,8 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
 	{
 		if ( bgm_no < 0 )
 		{
-			// Negative bgm_no stops channel -1001, not -1000 as the volume and pause paths use.
-			SoundMgr.StopBGM( -1001, fade_time );
+			// Negative bgm_no stops channel -1000, as the volume and pause paths use.
+			SoundMgr.StopBGM( -1000, fade_time );
 		}
 		else
 		{
