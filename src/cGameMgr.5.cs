@@ -764,6 +764,10 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
                     now_rate = rate;
                 }
             }
+            else
+            {
+                now_rate = rate;
+            }
 
             MgrUpdate_FPS = now_rate * 60f;
             SetFramePer(now_rate / 0.0166f);
@@ -1128,7 +1132,8 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
         {
             for (int i = 0; i < flash_obj.Count; ++i)
             {
-                flash_obj[i].gameObject.SetActive(false);
+                if (flash_obj[i] != null)
+                    flash_obj[i].gameObject.SetActive(false);
             }
         }
     }
