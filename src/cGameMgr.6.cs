@@ -705,7 +705,8 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
             Debug.LogError(t.name + " Notch Null!!");
             yield break;
         }
-        // The menu shows only the first car, so only the parts listed at index 0 are loaded.
+        // The menu shows only the first car, so only the parts listed at index 0 are loaded,
+        // plus the track model of each of its bogies.
         var body_index = t.mBtlTrain.OrgInfo.BodyIndexList[0];
         if (!mDataMgr.IsLoad(t.mBtlTrain.OrgInfo.BodyList[body_index]))
             yield return StartCoroutine(Loader.LoadAsync(
@@ -724,12 +725,15 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
                 "mdl/" + t.mBtlTrain.OrgInfo.pNotch_Info.TrackName[track_index],
                 LoadData
             ));
-        var track_mdl_index = t.mBtlTrain.OrgInfo.TrackMdlIndexList[0];
-        if (!mDataMgr.IsLoad(t.mBtlTrain.OrgInfo.pNotch_Info.TrackMdlName[track_mdl_index]))
-            yield return StartCoroutine(Loader.LoadAsync(
-                "mdl/" + t.mBtlTrain.OrgInfo.pNotch_Info.TrackMdlName[track_mdl_index],
-                LoadData
-            ));
+        for (int i = 0; i < t.mBtlTrain.OrgInfo.pNotch_Info.TrackCnt; i++)
+        {
+            var track_mdl_index = t.mBtlTrain.OrgInfo.TrackMdlIndexList[i];
+            if (!mDataMgr.IsLoad(t.mBtlTrain.OrgInfo.pNotch_Info.TrackMdlName[track_mdl_index]))
+                yield return StartCoroutine(Loader.LoadAsync(
+                    "mdl/" + t.mBtlTrain.OrgInfo.pNotch_Info.TrackMdlName[track_mdl_index],
+                    LoadData
+                ));
+        }
         if (t.mBtlTrain.OrgInfo.PantaIndexList.Length > 0)
         {
             var panta_index = t.mBtlTrain.OrgInfo.PantaIndexList[0];            
