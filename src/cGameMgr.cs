@@ -1511,8 +1511,9 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
 
 			if(Loader.FileChk(GetAppPath() + "/SystemSS.dat"))
 			{
-				System.IO.FileStream fs0 = System.IO.File.OpenRead(GetAppPath() + "/SystemSS.dat");
-				System.IO.BinaryReader br0 = new System.IO.BinaryReader(fs0);
+				using (System.IO.FileStream fs0 = System.IO.File.OpenRead(GetAppPath() + "/SystemSS.dat"))
+				using (System.IO.BinaryReader br0 = new System.IO.BinaryReader(fs0))
+				{
 				// Skip the header and the 1 + 7 filler bytes written by Save() (24 bytes in total)
 				// before the data blocks.
 				br0.ReadBytes(16);
@@ -1527,6 +1528,7 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
 				br0.Close();
 
 				fs0.Close();
+				}
 			}
 
 			return true;
