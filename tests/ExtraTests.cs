@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs beside the race (issue 13).
+// Jobs beside the race.
 public class ExtraTests
 {
 	const string Menu = "wait 400;press Return;wait 300;";
