@@ -1217,14 +1217,14 @@ public class OptionWnd : UIInputTree
 		}
 		// Tabs wrap around. Left from 0 goes to 4 and right from 4 goes to 0. These bounds must
 		// change if TabBtnList or TabTree gains or loses entries.
-		int num = this.SelectTab;
-		num--;
-		if (num < 0)
+		int tab = this.SelectTab;
+		tab--;
+		if (tab < 0)
 		{
-			num = 4;
+			tab = 4;
 		}
-		this.ChangeTab(num);
-		this.KeyChangeTab(num);
+		this.ChangeTab(tab);
+		this.KeyChangeTab(tab);
 		return true;
 	}
 
@@ -1234,14 +1234,14 @@ public class OptionWnd : UIInputTree
 		{
 			return this.ChildTree.OnRight(pad_index);
 		}
-		int num = this.SelectTab;
-		num++;
-		if (num > 4)
+		int tab = this.SelectTab;
+		tab++;
+		if (tab > 4)
 		{
-			num = 0;
+			tab = 0;
 		}
-		this.ChangeTab(num);
-		this.KeyChangeTab(num);
+		this.ChangeTab(tab);
+		this.KeyChangeTab(tab);
 		return true;
 	}
 
