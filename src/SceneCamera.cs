@@ -163,8 +163,8 @@ public class SceneCamera : MonoBehaviour {
         CamPos2.position = campos;
         Target2.position = target;
 
-        CamPer.Set((float)0);
-        TargetPer.Set((float)0);
+        CamPer.Set(0);
+        TargetPer.Set(0);
 
         MoveCam(cInter.eInter.eFlat, 0, campos);
         MoveTarget(cInter.eInter.eFlat, 0, target);

@@ -992,7 +992,7 @@ public class ScriptEngine : ClassBase {
 			Inq (sc_line);
 			return false;
 		case 574:  //eScriptCmdList.eSCR_TMR_WIN:  //難易度が低いカウンター勝利.
-			TrainOrg win_org = SingletonMonoBehaviour<cGameMgr>.Instance.GetTrainOrg ((int)0);
+			TrainOrg win_org = SingletonMonoBehaviour<cGameMgr>.Instance.GetTrainOrg (0);
 			if (win_org != null) {
 				if(win_org.mBtlTrain.OrgInfo.Org == Define.eOrg.H2300
 					|| win_org.mBtlTrain.OrgInfo.Org == Define.eOrg.AE86){ win_org.Win (); }
