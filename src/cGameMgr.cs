@@ -1514,20 +1514,20 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr>
 				using (System.IO.FileStream fs0 = System.IO.File.OpenRead(GetAppPath() + "/SystemSS.dat"))
 				using (System.IO.BinaryReader br0 = new System.IO.BinaryReader(fs0))
 				{
-				// Skip the header and the 1 + 7 filler bytes written by Save() (24 bytes in total)
-				// before the data blocks.
-				br0.ReadBytes(16);
-				br0.ReadByte();
-				br0.ReadBytes(7);
+					// Skip the header and the 1 + 7 filler bytes written by Save() (24 bytes in total)
+					// before the data blocks.
+					br0.ReadBytes(16);
+					br0.ReadByte();
+					br0.ReadBytes(7);
 
-				mSaveData.SetOpenStory(Load(br0));
-				mSaveData.SetClearStory(Load(br0));
-				mSaveData.SetOpenTrain(Load(br0));
-				mSaveData.SetUseTrain(Load(br0));
+					mSaveData.SetOpenStory(Load(br0));
+					mSaveData.SetClearStory(Load(br0));
+					mSaveData.SetOpenTrain(Load(br0));
+					mSaveData.SetUseTrain(Load(br0));
 
-				br0.Close();
+					br0.Close();
 
-				fs0.Close();
+					fs0.Close();
 				}
 			}
 
