@@ -156,8 +156,7 @@ public class Koma : MonoBehaviour
         Scale_y.Set(1);
         UpdateScale();
 
-        if (IsTexCopy) Destroy(Tex.mainTexture);
-        IsTexCopy = false;
+        ReleaseImg();
         Tex.mainTexture = tex;
         Tex.MakePixelPerfect();
 

@@ -43,7 +43,7 @@ public class TQ5000Flagment : MonoBehaviour {
                         ParticleList[i].Play();
                     }
 
-                    // Skips null particle entries, whose module Awake leaves at its default.
+                    // Only set entries have a module from Awake; null ones keep the default.
                     em[i].enabled = true;
                 }
             }
