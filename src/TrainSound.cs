@@ -779,12 +779,12 @@ public class TrainSound : ClassBase
 					if(TarbinAudio.IsPlay())
 					{
 						TarbinAudio.Stop(0f);
-					}
-					// The turbine run-down clip plays once after the loop is cut and is not
-					// restarted while it is still sounding.
-					if(!TarbinEndAudio.isPlaying)
-					{
-						TarbinEndAudio.Play();
+						// The turbine run-down clip plays once, when the loop is cut, and is not
+						// restarted while it is still sounding.
+						if(!TarbinEndAudio.isPlaying)
+						{
+							TarbinEndAudio.Play();
+						}
 					}
 				}
 			}

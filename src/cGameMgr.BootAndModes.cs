@@ -650,9 +650,9 @@ public partial class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 		RemoveMenu();
 		yield return null;
 		InitFogDensity ();
+		CreateRailMgr();
 		// The block tree is moved back to the origin before any rail reset is applied.
 		mRailMgr.BlockTree.position = Vector3.zero;
-		CreateRailMgr();
 		if(mOpening == null)
 			CreateGamePause();
 		CreateGameRes ();

@@ -260,6 +260,13 @@ public class RaceTests
 		Assert.Equal(new string[] { "1", "1" }, Values(o, "mTrainOrg[0].mBtlTrain.m_GasTarbinPower"));
 		Assert.Equal(new string[] { "1.2", "1.2360001" }, Values(o, "mTrainOrg[1].mBtlTrain.m_GasTarbinPower"));
 		Assert.InRange(o.IndexOf("MsgWnd2P/WndTree/MsgLabel: Gas turbine, start!"), 0, o.IndexOf("MsgWnd2P/WndTree/MsgLabel: Turbine boost!"));
+		// JR2000's turbine: the run-down clip (1 s) plays once when the train stops, and is not replayed
+		string end = "field GameMgr TrainUI.mTrainSound.TarbinEndAudio.isPlaying\n";
+		o = g.Run(Menu + "set InfoMsgMgr Org JR2000\nbutton InfoMsgMgr 車両追加\n" + FreeRun.Substring(Menu.Length) + "press UpArrow\nwait 20\n"
+			+ string.Concat(Enumerable.Repeat("press RightArrow\nwait 20\n", 6)) + "press Return\nwait 600\npress Space\nwait 300\n" + end
+			+ Go + "wait 200\nrelease Joystick1Button0\nwait 10\n" + end + "wait 200\n" + end);
+		Assert.Contains("SelectTrainList0: PLAYER:JR2000 Color:1", o);
+		Assert.Equal(new string[] { "False", "True", "False" }, Values(o, "TarbinEndAudio.isPlaying"));
 	}
 
 	[Fact]
